@@ -1,0 +1,14 @@
+using System;
+
+public enum AudioPickSubItemMode
+{
+    Disabled,
+    Random,
+    RandomNotSameTwice,
+    Sequence,
+    SequenceWithRandomStart,
+    AllSimultaneously,
+    TwoSimultaneously,
+    StartLoopSequenceWithFirst,
+    RandomNotSameTwiceOddsEvens
+}

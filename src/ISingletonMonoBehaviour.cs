@@ -1,0 +1,7 @@
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+internal interface ISingletonMonoBehaviour
+{
+    bool isSingletonObject { get; }
+}
