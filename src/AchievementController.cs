@@ -51,7 +51,7 @@ public class AchievementController : MonoBehaviour  {
 			DisplayAchievements("ok");
 		}
 		else {
-			DailyTasksManager.Instance.CheckDailyTasks();
+			DailyTasksManager.Instance.CheckDailyTasks(DisplayAchievements);
 		}
 	}
 

@@ -38,8 +38,8 @@ public class DailyTasksManager : MonoBehaviour {
 		StartCoroutine(CoCheckDailyTasks());
 	}
 
-	public void CheckDailyTasks() {
-		StartCoroutine(CoCheckDailyTasks());
+	public void CheckDailyTasks(Action<string> onChecked = null) {
+		StartCoroutine(CoCheckDailyTasks(onChecked));
 	}
 
 	void OnApplicationFocus(bool hasFocus) {
@@ -48,7 +48,7 @@ public class DailyTasksManager : MonoBehaviour {
 		}
 	}
 
-	IEnumerator CoCheckDailyTasks() {
+	IEnumerator CoCheckDailyTasks(Action<string> onChecked = null) {
 		bool InternetConnectivity = false;
 		
 		// With no reachable network the check ends quietly; otherwise a request to a public page
@@ -98,8 +98,11 @@ public class DailyTasksManager : MonoBehaviour {
 						CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.Save();
 					}
 				}
+				if(onChecked != null) onChecked("ok");
+				yield break;
 			}
 		}
+		if(onChecked != null) onChecked("error");
 	}
 
 	public void CreateAchievements() {

@@ -83,4 +83,24 @@ public static class ExtensionMethods
 
         return result;
     }	
+
+	public static void SetText(this tk2dTextMesh textMesh, string text)
+	{
+		textMesh.text = text;
+		textMesh.Commit();
+	}
+
+	// Shrinks the text's scale when it needs more lines than allowed.
+	public static void SetTextWithMaxLines(this tk2dTextMesh textMesh, string text, int maxLines)
+	{
+		textMesh.SetText(text);
+		float lineHeight = textMesh.GetEstimatedMeshBoundsForString("A").size.y;
+		float height = textMesh.GetEstimatedMeshBoundsForString(text).size.y;
+		if (height > lineHeight * maxLines)
+		{
+			float shrink = lineHeight * maxLines / height;
+			textMesh.scale = new Vector3(textMesh.scale.x * shrink, textMesh.scale.y * shrink, textMesh.scale.z);
+			textMesh.Commit();
+		}
+	}
 }

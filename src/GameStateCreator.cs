@@ -36,47 +36,7 @@ public class GameStateCreator : MonoBehaviour{
 		gc.squareDeck = new List<string>(currentSaveData.gameData.squareDeck);
 		gc.triangleDeck = new List<string>(currentSaveData.gameData.triangleDeck);
 		gc.xDeck = new List<string>(currentSaveData.gameData.xDeck);
-		//Create the cards staircases based on the amout of cards left in the respective deck
-		int startPos = 0;//Holds the position offset on the y-axis for the next card
-		// Index i is the same in stackReference, decks and playerCardsSlots (0 circle, 1 square, 2
-		// triangle, 3 x), and saved stackIndex values point into this order.
-		List<List<Card>> stackReference = new List<List<Card>>{gc.playerCardsCircle, gc.playerCardsSquare, gc.playerCardsTriangle, gc.playerCardsX};
-		gc.decks = new List<List<string>>{gc.circleDeck, gc.squareDeck, gc.triangleDeck, gc.xDeck};
-		for(int i = 0; i < 4; i++){
-			// Each stack starts at its own slot, so for any deck the third card (j = 2) sits 12
-			// units above the slot.
-			startPos = 0;
-			for(int j = 0; j < gc.decks[i].Count; j++){
-				Card card = PoolManager.Pools["Pool"].Spawn("cardBack").GetComponent<Card>();
-				switch(i){
-				case 0:
-					card.card.SetSprite("cardBackCircle");
-					break;
-				case 1:
-					card.card.SetSprite("cardBackSquare");
-					break;
-				case 2:
-					card.card.SetSprite("cardBackTriangle");
-					break;
-				case 3:
-					card.card.SetSprite("cardBackX");
-					break;
-				}
-				card.gameObject.transform.parent = gc.cardsAnchor;
-				card.gameObject.transform.localPosition = new Vector3(gc.playerCardsSlots[i].transform.localPosition.x, gc.playerCardsSlots[i].transform.localPosition.y + (startPos + 25), -1);
-				// Every card back takes the next highest sort layer, so later cards in a stack
-				// draw above earlier ones.
-				card.MoveCardToLayer(gc.GetNextHighestSortLayer());
-				// Random.Range with ints excludes the maximum, so each card tilts to a whole angle
-				// from -4 to 3 degrees over one second.
-				card.gameObject.transform.DOLocalRotate(new Vector3(0,0,Random.Range(-4,4)), 1, RotateMode.Fast).SetEase(Ease.OutQuad);
-				card.gameObject.transform.localPosition = new Vector3(gc.playerCardsSlots[i].transform.localPosition.x, gc.playerCardsSlots[i].transform.localPosition.y + startPos, gc.playerCardsSlots[i].transform.localPosition.z);
-				startPos += 6;
-				stackReference[i].Add(card);
-				gc.uiController.UpdateDeckDisplay();
-			}
-		}
-		
+		List<List<Card>> stackReference = CreateCardStacks(gc);
 		//Create all the card added to the hand and the card you can flip
 		for(int i = 0; i < currentSaveData.gameData.flippedCards.Count; i++){
 			// A cardString of "empty" marks a saved slot with no flipped card, and that slot is
@@ -160,5 +120,51 @@ public class GameStateCreator : MonoBehaviour{
 		GameController.Instance.canPause = true;
 		// The round-finish check runs last, once all cards and customers are restored.
 		gc.CheckIfRoundFinished ();
+	}
+
+	// Builds the four face-down stacks from gc's decks and returns them (also used for a new deal).
+	public List<List<Card>> CreateCardStacks(GameController gc){
+		//Create the cards staircases based on the amout of cards left in the respective deck
+		int startPos = 0;//Holds the position offset on the y-axis for the next card
+		// Index i is the same in stackReference, decks and playerCardsSlots (0 circle, 1 square, 2
+		// triangle, 3 x), and saved stackIndex values point into this order.
+		List<List<Card>> stackReference = new List<List<Card>>{gc.playerCardsCircle, gc.playerCardsSquare, gc.playerCardsTriangle, gc.playerCardsX};
+		gc.decks = new List<List<string>>{gc.circleDeck, gc.squareDeck, gc.triangleDeck, gc.xDeck};
+		for(int i = 0; i < 4; i++){
+			// Each stack starts at its own slot, so for any deck the third card (j = 2) sits 12
+			// units above the slot.
+			startPos = 0;
+			for(int j = 0; j < gc.decks[i].Count; j++){
+				Card card = PoolManager.Pools["Pool"].Spawn("cardBack").GetComponent<Card>();
+				switch(i){
+				case 0:
+					card.card.SetSprite("cardBackCircle");
+					break;
+				case 1:
+					card.card.SetSprite("cardBackSquare");
+					break;
+				case 2:
+					card.card.SetSprite("cardBackTriangle");
+					break;
+				case 3:
+					card.card.SetSprite("cardBackX");
+					break;
+				}
+				card.gameObject.transform.parent = gc.cardsAnchor;
+				card.gameObject.transform.localPosition = new Vector3(gc.playerCardsSlots[i].transform.localPosition.x, gc.playerCardsSlots[i].transform.localPosition.y + (startPos + 25), -1);
+				// Every card back takes the next highest sort layer, so later cards in a stack
+				// draw above earlier ones.
+				card.MoveCardToLayer(gc.GetNextHighestSortLayer());
+				// Random.Range with ints excludes the maximum, so each card tilts to a whole angle
+				// from -4 to 3 degrees over one second.
+				card.gameObject.transform.DOLocalRotate(new Vector3(0,0,Random.Range(-4,4)), 1, RotateMode.Fast).SetEase(Ease.OutQuad);
+				card.gameObject.transform.localPosition = new Vector3(gc.playerCardsSlots[i].transform.localPosition.x, gc.playerCardsSlots[i].transform.localPosition.y + startPos, gc.playerCardsSlots[i].transform.localPosition.z);
+				startPos += 6;
+				stackReference[i].Add(card);
+				gc.uiController.UpdateDeckDisplay();
+			}
+		}
+		
+		return stackReference;
 	}
 }

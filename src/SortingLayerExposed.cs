@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SortingLayerExposed : MonoBehaviour
+{
+	public void UpdateOrder(int order)
+	{
+		GetComponent<Renderer>().sortingOrder = order;
+	}
+}
