@@ -78,6 +78,11 @@ public static class Commands
 			output.WriteLine("no face-up card on the " + (parts.Length > 0 ? parts[0] : "?") + " stack");
 			return;
 		}
+		if (!card.GetComponent<BoxCollider>().enabled)
+		{
+			output.WriteLine("the " + parts[0] + " card can't be picked up now");
+			return;
+		}
 		var cauldron = gc.playCards.Select(c => c.transform.position.x).ToList();
 		int place = parts.Length > 1 ? int.Parse(parts[1]) : cauldron.Count;
 		GameObject dropArea = gc.interactionController.dropArea;
@@ -114,7 +119,7 @@ public static class Commands
 		GameController gc = GameController.Instance;
 		if (gc != null)
 		{
-			output.WriteLine("face-up: " + string.Join(", ", gc.flippedCards.Select(c => c.cardString)));
+			output.WriteLine("face-up: " + string.Join(", ", gc.flippedCards.Select(c => c.cardString + (c.GetComponent<BoxCollider>().enabled ? "" : " (locked)"))));
 			output.WriteLine("cauldron: " + string.Join(", ", gc.playCards.Select(c => c.cardString + "=" + c.value)));
 		}
 	}

@@ -502,6 +502,7 @@ public class GameController : MonoBehaviour
 		{
 			SaveStateManager.Instance.DeleteGameState();
 			canPause = false;
+			canSkipQuest = false;
 			interactionController.canDrag = false;
 
 			ResultMenuController resultMenu = PoolManager.Pools["Pool"].Spawn("ResultMenu").GetComponent<ResultMenuController>();

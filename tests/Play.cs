@@ -6,18 +6,22 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
 public class Play : IDisposable
 {
-	readonly string prefs = Path.GetTempFileName();
+	public readonly string prefs = Path.GetTempFileName();
 	public readonly StringWriter Log = new StringWriter();
 
 	/// <param name="server">The server stand-in the game reaches, or null for none (nothing answers).</param>
-	public Play(Server server = null, Language language = Language.English)
+	/// <param name="setPrefs">Prefs kept from earlier play, set before the start.</param>
+	public Play(Server server = null, Language language = Language.English, Action setPrefs = null, string prefsFile = null)
 	{
-		File.Delete(prefs);
+		prefs = prefsFile ?? prefs;
+		if (prefsFile == null) File.Delete(prefs);
 		PlayerPrefs.FilePath = prefs;
+		setPrefs?.Invoke();
 		WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + (server != null ? server.Port : Server.FreePort()));
 		Engine.Reset();
 		Engine.Log = line => Log.WriteLine(line);
@@ -35,10 +39,34 @@ public class Play : IDisposable
 
 	public string Screen() { return Do("screen"); }
 
+	public GameController GC { get { return GameController.Instance; } }
+
+	/// <summary>From the intro to the main menu (a later launch).</summary>
+	public Play ToMainMenu()
+	{
+		ObscuredPrefs.SetBool("tutorialDone", true);
+		Do("touch", "wait 3");
+		return this;
+	}
+
+	/// <summary>Drags the face-up cards into the cauldron, turn by turn, until the result shows.</summary>
+	public void PlayRound(int turns = 100)
+	{
+		int end = GC.turnCount + turns;
+		for (int i = 0; i < 20 * turns && GameObject.Find("ResultMenu") == null && GC.turnCount < end; i++)
+		{
+			if (GC.interactionController.canDrag && !GC.interactionController.tutorialBlock && GC.flippedCards.Count > 0)
+				Do("drag " + Stacks[GC.flippedCards[0].stackIndex], "wait 0.5");
+			else
+				Do("touch", "wait 1");
+		}
+	}
+
+	public static readonly string[] Stacks = { "circle", "square", "triangle", "x" };
+
 	public void Dispose()
 	{
 		Engine.Reset();
-		File.Delete(prefs);
 	}
 }
 

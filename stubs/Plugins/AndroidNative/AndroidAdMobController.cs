@@ -1,6 +1,6 @@
 // Stand-in for the Android plugin's AdMob controller (rewarded videos only): a plain ad network.
-// A requested video loads one coroutine step later, after the request has returned; shown, it
-// rewards and closes at once.
+// A requested video takes a few seconds to load, as over a network; shown, it rewards and closes
+// at once.
 using System;
 using System.Collections;
 using SA.Common.Pattern;
@@ -13,6 +13,8 @@ public class AndroidAdMobController : Singleton<AndroidAdMobController>
 	public event Action<int> OnRewardedVideoAdFailedToLoad { add { } remove { } }
 	public event Action<string, int> OnRewarded;
 	public event Action OnRewardedVideoAdClosed;
+
+	const float LoadSeconds = 5f;
 
 	bool videoLoaded;
 
@@ -33,7 +35,7 @@ public class AndroidAdMobController : Singleton<AndroidAdMobController>
 
 	IEnumerator CoLoad()
 	{
-		yield return null;
+		yield return new WaitForSeconds(LoadSeconds);
 		videoLoaded = true;
 		Debug.Log("[ads] rewarded video loaded");
 		OnRewardedVideoLoaded?.Invoke();
