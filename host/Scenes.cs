@@ -118,6 +118,7 @@ public static class Scenes
 			Make("InteractionController", null, typeof(InteractionController)),
 			Make("TutorialController", null, typeof(TutorialController)),
 		};
+		roots.Add(Make("cauldronLight", null, typeof(LightFlicker)));
 		var camera = Make("Camera", null, typeof(Camera));
 		var pool = Make("Pool", null, typeof(SpawnPool)).GetComponent<SpawnPool>();
 		pool.poolName = "Pool";
@@ -147,6 +148,7 @@ public static class Scenes
 		var interaction = gc.interactionController;
 		interaction.gameCamera = camera;
 		interaction.dropArea = Make("dropArea", gc.playCardsAnchor, typeof(BoxCollider));
+		roots.Last().transform.SetParent(gc.playCardsAnchor, false);
 
 		var ui = gc.uiController;
 		Func<string, List<tk2dSprite>> skulls = deck => Enumerable.Range(0, 3).Select(i => Make(deck + "Skull" + i, ui.transform, typeof(tk2dSprite)).GetComponent<tk2dSprite>()).ToList();

@@ -425,6 +425,8 @@ public class GameController : MonoBehaviour
 		interactionController.canDrag = true;
 		if (customerNeeds.Count > 0)
 		{
+			// The next turn's cards lie face up when the next customer checks whether any fits.
+			FlipCards();
 			customerController.CreateNextCustomer();
 		}
 		else
@@ -513,10 +515,15 @@ public class GameController : MonoBehaviour
 		}
 		else if (flippedCards.Count == 0)
 		{
-			for (int i = 0; i < 4; i++)
-			{
-				FlipCardFromDeck(i);
-			}
+			FlipCards();
+		}
+	}
+
+	private void FlipCards()
+	{
+		for (int i = 0; i < 4; i++)
+		{
+			FlipCardFromDeck(i);
 		}
 	}
 

@@ -184,6 +184,7 @@ public class GameTests
 			play.Do("tap btnPlay", "wait 8");
 			play.PlayRound();
 			play.Do("tap laterButton", "wait 3");
+			Assert.True(ObscuredPrefs.GetBool("autoConnectDisabled"));
 			Assert.True(ObscuredPrefs.GetBool("achievement0Complete"));
 			Assert.Equal(1, ObscuredPrefs.GetInt("dailyTasksHighscore"));
 			Assert.Contains(LanguageManager.GetText("dailyachievement.complete"), play.Screen());
@@ -287,7 +288,10 @@ public class GameTests
 		{
 			play.Do("tap btnPlay", "wait 8");
 			play.PlayRound();
-			play.Do("tap okButton", "wait 3");
+			play.Do("tap okButton", "wait 1");
+			Assert.NotNull(GameObject.Find("PotionBookFloater(Clone)"));
+			play.Do("wait 2");
+			Assert.Null(GameObject.Find("PotionBookFloater(Clone)"));
 			int total = play.GC.totalScore;
 			Assert.Contains("[google play] score " + total + " submitted to YOUR_TOTAL_LEADERBOARD_ID", Log(play));
 			Assert.Contains("rankText: 1.", play.Screen());
@@ -416,11 +420,20 @@ public class GameTests
 	}
 
 	[Fact]
-	public void BrewingEffectsComeAndGo()
+	public void EffectsComeAndGo()
 	{
 		using (var play = new Play(setPrefs: () => ObscuredPrefs.SetInt("AdCounter", 1)).ToMainMenu())
 		{
-			play.Do("tap btnPlay", "wait 8");
+			play.Do("tap btnPlay", "wait 2.8");
+			var flame = LoadManager.Instance.loadOverlay.flame;
+			var flames = Enumerable.Range(0, 5).Select(i => { play.Do("wait 0.1"); return flame.color.a; }).ToList();
+			Assert.True(flames.Distinct().Count() > 2);
+			play.Do("wait 5");
+			var light = GameObject.Find("cauldronLight").GetComponent<LightFlicker>();
+			float alpha = light.lightSprite.color.a;
+			play.Do("wait 0.3");
+			Assert.NotEqual(alpha, light.lightSprite.color.a);
+			Assert.InRange(light.lightSprite.color.a, 0.1f, 0.3f);
 			play.PlayRound(turns: 1);
 			play.Do("wait 2");
 			var pool = PathologicalGames.PoolManager.Pools["Pool"];
