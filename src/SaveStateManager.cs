@@ -82,18 +82,18 @@ public class SaveStateManager : MonoBehaviour {
 		data.squareDeck = new List<string>(gc.squareDeck);
 		data.triangleDeck = new List<string>(gc.triangleDeck);
 		data.xDeck = new List<string>(gc.xDeck);
-		foreach(Card card in gc.flippedCards) {
-			data.flippedCards.Add(new SavedCard { cardString = card.cardString, stackIndex = card.stackIndex, value = card.value, currentCardPosInPlayArea = card.currentCardPosInPlayArea });
-		}
-		foreach(Card card in gc.playCards) {
-			data.playedCards.Add(new SavedCard { cardString = card.cardString, stackIndex = card.stackIndex, value = card.value, currentCardPosInPlayArea = card.currentCardPosInPlayArea });
-		}
+		data.flippedCards = gc.flippedCards.ConvertAll(SaveCard);
+		data.playedCards = gc.playCards.ConvertAll(SaveCard);
 		data.currentCustomerLike = gc.activeCustomerLike;
 		data.currentCustomerBonus = gc.activeCustomerBonus;
 
 		gameState = new GameState { gameData = data };
 		ObscuredPrefs.SetString("gameState", JsonConvert.SerializeObject(gameState));
 		ObscuredPrefs.Save();
+	}
+
+	private static SavedCard SaveCard(Card card) {
+		return new SavedCard { cardString = card.cardString, stackIndex = card.stackIndex, value = card.value, currentCardPosInPlayArea = card.currentCardPosInPlayArea };
 	}
 
 	public void LoadGameState() {

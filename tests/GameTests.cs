@@ -436,7 +436,6 @@ public class GameTests
 			Assert.InRange(light.lightSprite.color.a, 0.1f, 0.3f);
 			play.PlayRound(turns: 1);
 			play.Do("wait 2");
-			var pool = PathologicalGames.PoolManager.Pools["Pool"];
 			Func<string, int> spawned = name => Engine.Live.Count(g => g.activeInHierarchy && g.name.StartsWith(name + "(Clone)"));
 			Assert.True(spawned("MixParticle") > 0 && spawned("Floater") > 0);
 			Assert.Equal(Mathf.Clamp(play.GC.turnScore, 0, 10), spawned("Debris"));
