@@ -22,7 +22,7 @@ public static class Commands
 		switch (words[0].ToLowerInvariant())
 		{
 			case "tap":
-				var item = Engine.Live.Where(g => g.activeInHierarchy && string.Equals(g.name, argument, StringComparison.OrdinalIgnoreCase))
+				var item = Engine.Live.Where(g => g.activeInHierarchy && Touchable(g) && string.Equals(g.name, argument, StringComparison.OrdinalIgnoreCase))
 					.Select(g => g.GetComponent<tk2dUIItem>()).LastOrDefault(i => i != null);
 				if (item == null) output.WriteLine("no button '" + argument + "' on screen");
 				else if (!item.Click()) output.WriteLine("button '" + argument + "' does not react");
@@ -59,6 +59,14 @@ public static class Commands
 		}
 		Engine.Frame(FrameTime);
 		return !Engine.QuitRequested;
+	}
+
+	/// <summary>False when the object or a parent is scaled to nothing, so a touch can't hit it.</summary>
+	static bool Touchable(GameObject go)
+	{
+		for (Transform t = go.transform; t != null; t = t.parent)
+			if (t.localScale.x == 0f || t.localScale.y == 0f) return false;
+		return true;
 	}
 
 	static void Broadcast(string message, object gesture)
@@ -113,7 +121,7 @@ public static class Commands
 		foreach (var text in live.Select(g => g.GetComponent<tk2dTextMesh>()).Where(t => t != null && t.text.Length > 0))
 			output.WriteLine("text " + text.name + ": " + text.text.Replace("\n", " / "));
 		output.WriteLine("buttons: " + string.Join(", ", live.Select(g => g.GetComponent<tk2dUIItem>())
-			.Where(b => b != null && b.GetComponent<BoxCollider>().enabled).Select(b => b.name)));
+			.Where(b => b != null && Touchable(b.gameObject) && b.GetComponent<BoxCollider>().enabled).Select(b => b.name)));
 		output.WriteLine("sprites: " + string.Join(", ", live.Select(g => g.GetComponent<tk2dBaseSprite>())
 			.Where(s => s != null && s.CurrentSprite.name.Length > 0).Select(s => s.CurrentSprite.name).Distinct()));
 		GameController gc = GameController.Instance;

@@ -79,6 +79,9 @@ public static class Scenes
 			Make("part", overlay.transform, typeof(ParticleSystem), typeof(SortingLayerExposed));
 			var o = Filled<LoadManager>(loadManager).loadOverlay;
 			o.sprites = new[] { o.tinder, o.cauldron, o.cauldronBack, o.flame };
+			// Clear, as the first fade in expects
+			o.overlay.color = new Color(0f, 0f, 0f, 0f);
+			foreach (tk2dSprite sprite in o.sprites) sprite.color = new Color(1f, 1f, 1f, 0f);
 			o.flicker.flame = o.flame;
 			foreach (Type manager in new[] { typeof(TextureManager), typeof(DailyTasksManager), typeof(AchievementManager), typeof(AdMediationManager),
 				typeof(SaveStateManager), typeof(PotionManager), typeof(PurchaseManager), typeof(HighscoreAchievementManager), typeof(AndroidBackButtonController) })
@@ -88,6 +91,7 @@ public static class Scenes
 
 		var intro = Filled<IntroController>(Make("IntroController", null, typeof(IntroController)));
 		intro.person1Walk.person = 1;
+		intro.startText.color = new Color(1f, 1f, 1f, 0f);
 	}
 
 	static void MainScene()
@@ -101,6 +105,8 @@ public static class Scenes
 		mc.unlockMenuPrefab = Prefab("UnlockMenu");
 		mc.videoAdErrorMenuPrefab = Prefab("VideoAdErrorMenu");
 		mc.fadePrefab = Prefab("Fade");
+		mc.btnRestoreText.transform.SetParent(mc.btnRestore.transform, false);
+		mc.adCounter.transform.SetParent(mc.adCounterUI.transform, false);
 		mc.dailyController.UsernameMenuPrefab = Prefab("UsernameMenu");
 		mc.dailyController.dailyResultMenuPrefab = Prefab("DailyResultMenu");
 		mc.dailyController.ErrorMenuPrefab = Prefab("DailyErrorMenu");
@@ -157,6 +163,7 @@ public static class Scenes
 		ui.deckTriangleSkulls = skulls("triangle");
 		ui.deckXSkulls = skulls("x");
 		Tag("button", ui.pauseButton, ui.btnSkipQuest);
+		ui.btnSkipQuest.transform.SetParent(ui.btnSkipQuestSprite.transform, false);
 	}
 
 	static void TrophyScene()

@@ -1,10 +1,11 @@
 /*
  * Runs a round in the game scene. Start begins a normal, daily or tutorial game (or restores a
- * saved normal game through GameStateCreator). Each turn one card of each of the four stacks lies
- * face up; the player drags them into the cauldron, where each card's label adds to its value by
- * its neighbours. When no face-up card is left the potion is brewed: the recipe and the waiting
- * customer's wanted and bonus types give the gold, the metrics and the created potion are kept,
- * and a skippable show plays before the next customer comes or the round ends with the result.
+ * saved normal game through GameStateCreator). The top card of each of the four stacks lies face
+ * up; the player drags face-up cards into the cauldron, where each card's label adds to its value
+ * by its neighbours, and (outside the tutorial) a card taken is replaced from its stack. When the
+ * cauldron holds four cards or no face-up card is left the potion is brewed: the recipe and the
+ * waiting customer's wanted and bonus types give the gold, the metrics and the created potion are
+ * kept, and a skippable show plays before the next customer comes or the round ends with the result.
  */
 using UnityEngine;
 using System;
@@ -83,6 +84,9 @@ public class GameController : MonoBehaviour
 	public bool potionAnimationDone;
 	public bool canSkipAnimation;
 	public Coroutine potionAnimationCoRoutine;
+	private PotionData brewedPotion;
+	private bool brewFailed;
+	private bool potionRewarded;
 
 	public System.Random seededRand = new System.Random();
 
@@ -140,6 +144,7 @@ public class GameController : MonoBehaviour
 			return;
 		}
 
+		AchievementManager.Instance.ClearMetrics();
 		if (gameMode == "daily")
 		{
 			DateTime dailyTime = Convert.ToDateTime(ObscuredPrefs.GetString("fixedDailyGameTime"));
@@ -222,13 +227,17 @@ public class GameController : MonoBehaviour
 		}
 		UpdatePlayCardValues();
 		AudioController.Play("dropCard");
+		if (ObscuredPrefs.GetString("gameMode") != "tutorial")
+		{
+			FlipCardFromDeck(card.stackIndex);
+		}
 		uiController.UpdateDeckDisplay();
 
 		yield return new WaitForSeconds(0.3f);
 		newCardPosInPlayCards = playCards.Count;
 
 		bool anyEnabled = flippedCards.Exists(c => c.GetComponent<BoxCollider>().enabled);
-		if (flippedCards.Count == 0 || (currentCustomer != null && !anyEnabled))
+		if (playCards.Count == 4 || flippedCards.Count == 0 || (currentCustomer != null && !anyEnabled))
 		{
 			StartCoroutine(CoCheckIfTurnComplete());
 		}
@@ -324,6 +333,9 @@ public class GameController : MonoBehaviour
 		}
 
 		interactionController.canDrag = false;
+		// No skip from the start of the brew until the next customer stands in front
+		canSkipQuest = false;
+		uiController.ToggleSkipButton(false);
 
 		// Recipe, customer and scores
 		List<string> types = playCards.Select(c => c.type).ToList();
@@ -388,13 +400,13 @@ public class GameController : MonoBehaviour
 		}
 		canSkipAnimation = false;
 
-		// Clear the cauldron, and the face-up cards left over unless the tutorial keeps its customer
+		// Clear the cauldron; the tutorial also clears the face-up cards left over when a customer follows
 		foreach (Card card in playCards)
 		{
 			PoolManager.Pools["Pool"].Despawn(card.transform);
 		}
 		playCards.Clear();
-		if (gameMode != "tutorial" || customerNeeds.Count > 0)
+		if (gameMode == "tutorial" && customerNeeds.Count > 0)
 		{
 			foreach (Card card in flippedCards)
 			{
@@ -425,8 +437,6 @@ public class GameController : MonoBehaviour
 		interactionController.canDrag = true;
 		if (customerNeeds.Count > 0)
 		{
-			// The next turn's cards lie face up when the next customer checks whether any fits.
-			FlipCards();
 			customerController.CreateNextCustomer();
 		}
 		else
@@ -439,6 +449,10 @@ public class GameController : MonoBehaviour
 
 	private IEnumerator CoPotionAnimation(PotionData potionData, bool failed)
 	{
+		brewedPotion = potionData;
+		brewFailed = failed;
+		potion = null;
+		potionRewarded = false;
 		foreach (Card card in playCards)
 		{
 			MixParticleController mix = PoolManager.Pools["Pool"].Spawn("MixParticle").GetComponent<MixParticleController>();
@@ -449,7 +463,20 @@ public class GameController : MonoBehaviour
 			yield return new WaitForSeconds(0.3f);
 		}
 
-		string[] icons = potionData.potionIcon.Split('/');
+		ShowPotion();
+		potion.transform.localScale = Vector3.zero;
+		potion.transform.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutBack);
+		yield return new WaitForSeconds(0.5f);
+
+		RewardPotion();
+		yield return new WaitForSeconds(2f);
+		SkipPotionAnimation();
+	}
+
+	// The potion at the customer's potion anchor, or above the cauldron without a customer.
+	private void ShowPotion()
+	{
+		string[] icons = brewedPotion.potionIcon.Split('/');
 		potion = PoolManager.Pools["Pool"].Spawn("Potion").GetComponent<potionController>();
 		potion.primary.SetSprite(icons[0]);
 		potion.secondary.gameObject.SetActive(icons[1] != "empty");
@@ -465,10 +492,13 @@ public class GameController : MonoBehaviour
 			potion.transform.parent = playCardsAnchor;
 			potion.transform.localPosition = Vector3.zero;
 		}
-		potion.transform.localScale = Vector3.zero;
-		potion.transform.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutBack);
-		yield return new WaitForSeconds(0.5f);
+		potion.transform.localScale = Vector3.one;
+	}
 
+	// The score floater, the coins and the customer's reaction.
+	private void RewardPotion()
+	{
+		potionRewarded = true;
 		Floater floater = PoolManager.Pools["Pool"].Spawn("Floater").GetComponent<Floater>();
 		floater.Create(turnScore.ToString(), GetNextHighestSortLayer(), scalerAnchor, potion.gameObject);
 
@@ -481,16 +511,18 @@ public class GameController : MonoBehaviour
 
 		if (currentCustomer != null)
 		{
-			currentCustomer.StartCoroutine(currentCustomer.customerAnimationController.CoPlayAnimation(failed ? CustomerAnimationController.CustomerAnimation.potionFail : CustomerAnimationController.CustomerAnimation.potionDone));
+			currentCustomer.StartCoroutine(currentCustomer.customerAnimationController.CoPlayAnimation(brewFailed ? CustomerAnimationController.CustomerAnimation.potionFail : CustomerAnimationController.CustomerAnimation.potionDone));
 		}
 		ShakeScreen(5f, 0.2f);
-
-		yield return new WaitForSeconds(2f);
-		SkipPotionAnimation();
 	}
 
+	// Brings the show to its end at once: the potion stands where it belongs and the customer reacts.
 	public void SkipPotionAnimation()
 	{
+		if (potion == null)
+			ShowPotion();
+		if (!potionRewarded)
+			RewardPotion();
 		potionAnimationDone = true;
 	}
 
@@ -565,7 +597,6 @@ public class GameController : MonoBehaviour
 		totalScore = 0;
 		turnScore = 0;
 		turnCount = 0;
-		AchievementManager.Instance.ClearMetrics();
 		createdPotions.Clear();
 		firstCustomer = true;
 		firstDealDone = false;

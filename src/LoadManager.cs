@@ -1,12 +1,14 @@
 /*
  * Keeps one persistent instance that moves between scenes behind the loading overlay. LoadScene
  * shows the overlay above the given sorting order, lets the flame flicker, and loads the scene once
- * the overlay has faded in; the next scene hides it again through CoHideLoadOverlay.
+ * the overlay has faded in; the next scene hides it again through CoHideLoadOverlay. Made once at
+ * launch, it applies the saved sound, music and power-save choices (on, on and off for a new player).
  */
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections;
 using Holoville.HOTween;
+using CodeStage.AntiCheat.ObscuredTypes;
 
 public class LoadManager : MonoBehaviour
 {
@@ -27,6 +29,19 @@ public class LoadManager : MonoBehaviour
 		DontDestroyOnLoad(gameObject);
 		Instance = this;
 		loadOverlay.gameObject.SetActive(false);
+		ApplySettings();
+	}
+
+	private void ApplySettings()
+	{
+		ObscuredPrefs.SetBool("sound", ObscuredPrefs.GetBool("sound", true));
+		ObscuredPrefs.SetBool("music", ObscuredPrefs.GetBool("music", true));
+		ObscuredPrefs.SetBool("powerSave", ObscuredPrefs.GetBool("powerSave", false));
+		ObscuredPrefs.Save();
+
+		AudioController.SetCategoryVolume("Sound", ObscuredPrefs.GetBool("sound") ? 1f : 0f);
+		AudioController.SetCategoryVolume("Music", ObscuredPrefs.GetBool("music") ? 1f : 0f);
+		Application.targetFrameRate = ObscuredPrefs.GetBool("powerSave") ? 30 : 60;
 	}
 
 	private void OnDestroy()

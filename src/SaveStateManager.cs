@@ -65,6 +65,10 @@ public class SaveStateManager : MonoBehaviour {
 	}
 
 	public void SaveGameState() {
+		// Only a normal game comes back.
+		if(ObscuredPrefs.GetString("gameMode") != "normal") {
+			return;
+		}
 		GameController gc = GameController.Instance;
 		GameData data = new GameData();
 		data.score = gc.totalScore;

@@ -16,8 +16,9 @@ public class GameTests
 	{
 		using (var play = new Play())
 		{
-			play.Do("wait 23");
 			var intro = GameObject.Find("IntroController").GetComponent<IntroController>();
+			Assert.Equal(0f, intro.startText.color.a);
+			play.Do("wait 23");
 			Assert.Equal(1f, intro.logo.color.a, 2);
 			Assert.Equal(1f, intro.startText.color.a, 2);
 			Assert.True(intro.shopsCont.localPosition.x < -5000f);
@@ -32,9 +33,12 @@ public class GameTests
 	[Fact]
 	public void LoadingScreenCleansTexturesAndHidesItsOverlay()
 	{
-		using (var play = new Play(setPrefs: () => ObscuredPrefs.SetInt("AdCounter", 1)).ToMainMenu())
+		using (var play = new Play(setPrefs: () => { ObscuredPrefs.SetInt("AdCounter", 1); ObscuredPrefs.SetBool("tutorialDone", true); }))
 		{
-			play.Do("tap btnPlay", "wait 8");
+			play.Do("touch", "wait 0.2");
+			var overlay = LoadManager.Instance.loadOverlay;
+			Assert.True(overlay.overlay.color.r == 0f && overlay.overlay.color.a < 1f && overlay.flame.color.a < 1f);
+			play.Do("wait 3", "tap btnPlay", "wait 8");
 			Assert.NotEmpty(TextureManager.Instance.clips);
 			play.Do("tap pauseButton", "wait 1", "tap quitButton", "wait 0.3");
 			Assert.True(LoadManager.Instance.loadOverlay.gameObject.activeSelf);
@@ -58,6 +62,7 @@ public class GameTests
 			string screen = play.Screen();
 			foreach (string text in new[] { "btnPlayText: Play", "adCounter: 2", "headlineText: Daily Tasks", "btnDailyText: Daily Scores", "btnUnlockText: Unlock" })
 				Assert.Contains(text, screen);
+			Assert.DoesNotContain("btnRestoreText", screen);
 			var main = MainController.Instance;
 			Assert.True(main.lockIconDaily.gameObject.activeInHierarchy && main.lockIconPotionBook.gameObject.activeInHierarchy);
 			Assert.False(main.PotionUI.activeInHierarchy);
@@ -100,19 +105,43 @@ public class GameTests
 		{
 			play.Do("tap btnSettings", "wait 1", "tap soundButton", "tap musicButton", "tap powerSaveButton");
 			string screen = play.Screen();
-			Assert.Contains("Sound: on", screen);
-			Assert.Contains("Music: on", screen);
-			Assert.True(ObscuredPrefs.GetBool("sound") && ObscuredPrefs.GetBool("powerSave"));
+			Assert.Contains("Sound: off", screen);
+			Assert.Contains("Music: off", screen);
+			Assert.True(!ObscuredPrefs.GetBool("sound") && ObscuredPrefs.GetBool("powerSave"));
 			Assert.Equal(30, Application.targetFrameRate);
-			play.Do("tap soundButton", "tap musicButton");
 			Assert.Equal(0f, AudioController.GetCategoryVolume("Sound"));
 			Assert.Equal(0f, AudioController.GetCategoryVolume("Music"));
-			Assert.False(ObscuredPrefs.GetBool("music"));
+			play.Do("tap soundButton", "tap musicButton");
+			Assert.Equal(1f, AudioController.GetCategoryVolume("Music"));
+			Assert.True(ObscuredPrefs.GetBool("music"));
 			play.Do("tap closeButton", "wait 1");
 			Assert.Null(GameObject.Find("SettingsMenu"));
 			play.Do("tap btnSettings", "wait 1", "tap tutorialButton", "wait 3");
 			Assert.Contains("scene: GameScene", play.Screen());
 			Assert.Equal("tutorial", ObscuredPrefs.GetString("gameMode"));
+		}
+	}
+
+	[Fact]
+	public void SavedSoundMusicAndPowerSaveAreAppliedAtLaunch()
+	{
+		string prefs;
+		using (var play = new Play().ToMainMenu())
+		{
+			prefs = play.prefs;
+			play.Do("tap btnSettings", "wait 1");
+			foreach (string text in new[] { "Sound: on", "Music: on", "Power save: off" }) Assert.Contains(text, play.Screen());
+			Assert.True(AudioController.GetCategoryVolume("Sound") == 1f && AudioController.GetCategoryVolume("Music") == 1f);
+			Assert.Equal(60, Application.targetFrameRate);
+			play.Do("tap musicButton", "tap powerSaveButton");
+		}
+		using (var play = new Play(prefsFile: prefs))
+		{
+			Assert.Equal(0f, AudioController.GetCategoryVolume("Music"));
+			Assert.Equal(30, Application.targetFrameRate);
+			Assert.DoesNotContain("[audio] MarketAmbient", Log(play));
+			play.ToMainMenu().Do("tap btnSettings", "wait 1");
+			Assert.Contains("Music: off", play.Screen());
 		}
 	}
 
@@ -363,6 +392,7 @@ public class GameTests
 			PotionManager.Instance.Add(new PotionInfo(), "pair", "circle", "pair/circle/empty", "circle/empty");
 			play.ToMainMenu();
 			Assert.Contains("newPotionAmount: 1", play.Screen());
+			Assert.DoesNotContain("adCounter:", play.Screen());
 			play.Do("tap btnPotionBook", "wait 3");
 			Assert.Contains("scene: PotionBookScene", play.Screen());
 		}

@@ -74,6 +74,26 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void ATakenCardIsReplacedFromItsStackSoThreeCirclesMakeATripple()
+	{
+		using (var play = Game())
+		{
+			play.GC.decks[0].AddRange(new[] { "circle/2#left/circle/empty", "circle/3#non/empty/empty" });
+			FaceUp(play, "circle/1#non/empty/empty", "square/2#non/empty/empty", "triangle/1#non/empty/empty", "x/1#non/empty/empty");
+			Customer(play, "circle", "square");
+			play.Do("drag circle", "wait 0.5", "drag circle", "wait 0.5", "drag circle", "wait 0.5");
+			Assert.Equal(new[] { "circle/1#non/empty/empty", "circle/3#non/empty/empty", "circle/2#left/circle/empty" }, play.GC.playCards.Select(c => c.cardString));
+			Assert.Equal(0, play.GC.turnCount);
+			play.Do("drag square", "wait 6");
+			Assert.Equal("tripple", LastMetric("recipeType"));
+			Assert.Equal(1 + 3 + 3 + 2 + 2 + 6, play.GC.turnScore);
+			Assert.Empty(play.GC.playCards);
+			Assert.Contains("triangle/1#non/empty/empty", play.GC.flippedCards.Select(c => c.cardString));
+			Assert.Equal(4, play.GC.flippedCards.Count);
+		}
+	}
+
+	[Fact]
 	public void EachRecipeIsFoundByTheCardTypesInOrder()
 	{
 		using (var play = Game())
@@ -105,6 +125,7 @@ public class RuleTests
 		using (var play = Game())
 		{
 			FaceUp(play, "circle/3#non/empty/empty", "circle/1#non/empty/empty", null, null);
+			LastTurn(play);
 			Customer(play, "x", "circle");
 			play.Do("drag circle", "wait 0.5", "drag square", "wait 1.8");
 			Assert.Contains("_CUSTOMER_POTION_FAIL", play.GC.currentCustomer.swf.name);
@@ -142,11 +163,12 @@ public class RuleTests
 		using (var play = Game())
 		{
 			play.GC.customerNeeds.Clear();
-			FaceUp(play, "circle/1#non/empty/empty", null, null, null);
+			FaceUp(play, "circle/1#non/empty/empty", "circle/1#non/empty/empty", "circle/1#non/empty/empty", "circle/1#non/empty/empty");
 			Customer(play, "circle", "x");
-			play.Do("drag circle", "wait 6");
+			foreach (string stack in Play.Stacks) play.Do("drag " + stack, "wait 0.5");
+			play.Do("wait 6");
 			Assert.NotEmpty(play.GC.playerCardsCircle);
-			Assert.Contains("potionScoreText: 1", play.Screen());
+			Assert.Contains("potionScoreText: 14", play.Screen());
 			Assert.Contains("[audio] gameWon", play.Log.ToString());
 		}
 	}
@@ -166,6 +188,71 @@ public class RuleTests
 			play.PlayRound(turns: 1);
 			play.Do("wait 6", "tap btnSkipQuest", "wait 3");
 			Assert.NotEqual(waiting, play.GC.currentCustomer.customerType);
+		}
+	}
+
+	[Fact]
+	public void NoSkipFromTheBrewUntilTheNextCustomerStandsInFront()
+	{
+		using (var play = Game())
+		{
+			play.Do("wait 4");
+			int needs = play.GC.customerNeeds.Count;
+			foreach (string stack in Play.Stacks) play.Do("drag " + stack, "wait 0.5");
+			Assert.Contains("no button", play.Do("wait 0.5", "tap btnSkipQuest"));
+			Assert.False(play.GC.canSkipQuest);
+			Assert.Contains("no button", play.Do("wait 3.5", "tap btnSkipQuest"));
+			play.Do("wait 4");
+			Assert.Equal(needs - 1, play.GC.customerNeeds.Count);
+			Assert.DoesNotContain("no button", play.Do("tap btnSkipQuest"));
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void ATapEndsTheBrewingShowWithThePotionAtTheCustomerAndItsReaction()
+	{
+		using (var play = Game())
+		{
+			FaceUp(play, "circle/1#non/empty/empty", "square/1#non/empty/empty", "triangle/1#non/empty/empty", "x/1#non/empty/empty");
+			Customer(play, "circle", "skull");
+			Customer customer = play.GC.currentCustomer;
+			foreach (string stack in Play.Stacks) play.Do("drag " + stack, "wait 0.5");
+			play.Do("touch");
+			Assert.Same(customer.potionAnchor, play.GC.potion.transform.parent);
+			Assert.Contains("[audio] Happy_" + customer.customerType, play.Log.ToString());
+			Assert.Contains(Engine.Live, g => g.activeInHierarchy && g.name == "Floater(Clone)");
+			Assert.Equal(4 + 6, play.GC.turnScore);
+		}
+	}
+
+	[Fact]
+	public void ANewRoundStartsWithoutTheRecordsOfEarlierRounds()
+	{
+		using (var play = Game())
+		{
+			play.PlayRound(turns: 1);
+			play.Do("wait 6", "tap pauseButton", "wait 1", "tap quitButton", "wait 4", "tap btnPlay", "wait 8");
+			Assert.Empty(AchievementManager.Instance.Metrics);
+		}
+	}
+
+	[Fact]
+	public void ADailyGameLeftMidRoundDoesNotComeBackAsANormalGame()
+	{
+		string prefs;
+		using (var server = new Server())
+		using (var play = new Play(server, setPrefs: () => ObscuredPrefs.SetBool("isUnlocked", true)).ToMainMenu())
+		{
+			prefs = play.prefs;
+			play.Do("tap btnDaily", "wait 1", "type Player", "tap okButton", "wait 8");
+			play.PlayRound(turns: 1);
+			play.Do("wait 6");
+		}
+		using (var play = new Play(prefsFile: prefs).ToMainMenu())
+		{
+			play.Do("tap btnPlay", "wait 8");
+			Assert.Empty(play.GC.createdPotions);
 		}
 	}
 
