@@ -8,7 +8,7 @@ public class AchievementCreator : MonoBehaviour {
 
 	public void CreateAchievements() {
 		System.DateTime time = Convert.ToDateTime(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("fixedDailyTime"));
-		string daySeed = time.Day.ToString() + time.Month.ToString() + time.Year.ToString();
+		string daySeed = time.ToString("ddMMyyyy");
 		
 		print(daySeed);	
 
@@ -106,14 +106,14 @@ public class AchievementCreator : MonoBehaviour {
 
 						string[] rangeValues = valuesIndex3[3].Split(',');
 						
-						achievement += rand.Next(int.Parse(rangeValues[0]),int.Parse(rangeValues[1]));
+						achievement += rangeValues[rand.Next(0,rangeValues.Length)];
 						achievement += ",empty,empty";
 					break; //triangle
 					case 4:
 						achievement += "0,";
 						rangeValues = valuesIndex3[4].Split(',');
 
-						achievement += rand.Next(int.Parse(rangeValues[0]),int.Parse(rangeValues[1]));
+						achievement += rangeValues[rand.Next(0,rangeValues.Length)];
 						achievement += ",";
 
 						i1 = rand.Next(0,subRolls4.Count);
@@ -128,7 +128,7 @@ public class AchievementCreator : MonoBehaviour {
 						achievement += "0,";
 						rangeValues = valuesIndex3[5].Split(',');
 
-						achievement += rand.Next(int.Parse(rangeValues[0]),int.Parse(rangeValues[1]));
+						achievement += rangeValues[rand.Next(0,rangeValues.Length)];
 						achievement += ",empty,empty";
 
 					break; //tripple clear

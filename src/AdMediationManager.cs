@@ -78,6 +78,7 @@ public class AdMediationManager : MonoBehaviour
 
 		if(hasRewardedVideo)
 		{
+			SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.OnRewarded -= OnRewarded;
 			SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.OnRewarded += OnRewarded;
 			SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.OnRewardedVideoAdClosed += OnRewardedVideoAdClosed;
 			hasRewardedVideo = false;

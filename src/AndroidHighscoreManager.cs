@@ -29,10 +29,16 @@ public class AndroidHighscoreManager : MonoBehaviour {
 
 	public void Init()
 	{
-		// The handler is attached before Connect so it is in place when the result arrives. It is
-		// never detached here, so each Init call adds one more subscription.
+		// The handler is attached before Connect so it is in place when the result arrives. An
+		// earlier Init's subscription is detached first, and OnDestroy detaches it with the object.
+		GooglePlayConnection.ActionConnectionResultReceived -= ActionConnectionResultReceived;
 		GooglePlayConnection.ActionConnectionResultReceived += ActionConnectionResultReceived;
 		GooglePlayConnection.Instance.Connect();
+	}
+
+	void OnDestroy()
+	{
+		GooglePlayConnection.ActionConnectionResultReceived -= ActionConnectionResultReceived;
 	}
 
 	void ActionConnectionResultReceived (GooglePlayConnectionResult result) 

@@ -155,13 +155,17 @@ public class Customer : MonoBehaviour {
 		case "KOBESCH":
 			if(AudioController.GetCategoryVolume("Sound") != 0f) {
 				List<AudioObject> drops = AudioController.GetPlayingAudioObjects("Kobesch_drops");
-				HOTween.To(drops[0], 1f, "volume", 1f, false, EaseType.EaseInSine, 0);
+				if(drops.Count > 0) {
+					HOTween.To(drops[0], 1f, "volume", 1f, false, EaseType.EaseInSine, 0);
+				}
 			}
 			break;
 		case "REPTILE":
 			if(AudioController.GetCategoryVolume("Sound") != 0f) {
 				List<AudioObject> drops = AudioController.GetPlayingAudioObjects("Reptile_flies");
-				HOTween.To(drops[0], 1f, "volume", 1f, false, EaseType.EaseInSine, 0);
+				if(drops.Count > 0) {
+					HOTween.To(drops[0], 1f, "volume", 1f, false, EaseType.EaseInSine, 0);
+				}
 			}
 			break;
 		}

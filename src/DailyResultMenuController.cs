@@ -189,7 +189,7 @@ public class DailyResultMenuController : MonoBehaviour {
 			}
 		}
 		else {
-			errorText.SetText(LanguageManager.GetText("error.highscores.load"));
+			userErrorText.SetText(LanguageManager.GetText("error.highscores.load"));
 
 		}
 		yield return null;

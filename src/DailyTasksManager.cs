@@ -107,9 +107,9 @@ public class DailyTasksManager : MonoBehaviour {
 
 	public void CreateAchievements() {
 		DateTime myDate = Convert.ToDateTime(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("fixedDailyTime"));
-		// Parts are joined without padding, so day 5 and month 3 give a string that begins with
-		// "53" and continues with the year's digits, which int.Parse turns into the seed.
-		string date = myDate.Day.ToString() + myDate.Month.ToString() + myDate.Year.ToString();
+		// Day and month take two digits each, so day 5 and month 3 give "05032026", which int.Parse
+		// turns into the seed.
+		string date = myDate.ToString("ddMMyyyy");
 
 		print(date);
 
@@ -194,15 +194,13 @@ public class DailyTasksManager : MonoBehaviour {
 				case 3:
 					rA += "0,";
 					sR = ShapeRanges3[3].Split(new char[]{','});
-					// Only the first two list entries are used, as Next's lower bound and
-					// exclusive upper bound, so 5 and 6 always yield 5.
-					rA += rnd.Next(int.Parse(sR[0]),int.Parse(sR[1]));
+					rA += sR[rnd.Next(0,sR.Length)];
 					rA += ",empty,empty";
 					break;
 				case 4:
 					rA += "0,";
 					sR = ShapeRanges3[4].Split(new char[]{','});
-					rA += rnd.Next(int.Parse(sR[0]),int.Parse(sR[1]));
+					rA += sR[rnd.Next(0,sR.Length)];
 					rA +=",";
 					int shIndex = rnd.Next(0,ShapeTypes.Count);
 					rA += ShapeTypes[shIndex];
@@ -212,7 +210,7 @@ public class DailyTasksManager : MonoBehaviour {
 				case 5:
 					rA += "0,";
 					sR = ShapeRanges3[5].Split(new char[]{','});
-					rA += rnd.Next(int.Parse(sR[0]),int.Parse(sR[1]));
+					rA += sR[rnd.Next(0,sR.Length)];
 					rA += ",empty,empty";
 					break;
 				case 6:

@@ -40,7 +40,7 @@ public class Debris : MonoBehaviour
 		int x = 0;
 		if(Random.Range(1, 101) < 50)
 		{			
-			x = Random.Range(55, -625);
+			x = Random.Range(-625, -55);
 			xDir = "left";
 		}
 		else

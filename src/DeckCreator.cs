@@ -37,7 +37,7 @@ public class DeckCreator : MonoBehaviour {
 	public List<string> ShuffleList (List<string> listToShuffle)
 	{
 		//Instantiate random number generator.  
-		System.Random rng = new System.Random();
+		System.Random rng = new System.Random(UnityEngine.Random.Range(0, int.MaxValue));
 
 		// Index of the element to swap with the current index.
 		int randomIndex = 0;

@@ -25,14 +25,14 @@ public static class ExtensionMethods
         var src = source.ToArray();
         var m = mix.ToArray();
         int total = (src.Count() + m.Count());
-        int mixStart = src.Count() / m.Count() + 1;
+        int mixStart = src.Count() / Math.Max(m.Count(), 1) + 1;
         int currentSrc = 0;
         int currentMix = 0;
         var result = new List<T>();
         for (int i = 0; i < total; i++)
         {
             var currentPosition = i + 1;
-            if (currentPosition % mixStart == 0)
+            if (currentPosition % mixStart == 0 && currentMix < m.Length)
             {
                 result.Add(m[currentMix]);
                 currentMix++;

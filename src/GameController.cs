@@ -148,7 +148,7 @@ public class GameController : MonoBehaviour
 		if (gameMode == "daily")
 		{
 			DateTime dailyTime = Convert.ToDateTime(ObscuredPrefs.GetString("fixedDailyGameTime"));
-			seededRand = new System.Random(int.Parse(dailyTime.Day.ToString() + dailyTime.Month.ToString() + dailyTime.Year.ToString()));
+			seededRand = new System.Random(int.Parse(dailyTime.ToString("ddMMyyyy")));
 		}
 
 		customerController.CreateCustomers();

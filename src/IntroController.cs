@@ -38,8 +38,8 @@ public class IntroController : MonoBehaviour {
 
 		LoadManager.Instance.StartCoroutine(LoadManager.Instance.CoHideLoadOverlay(350));
 
-		// Started by name so that StopCoroutine("CoIntro") in OnFingerDown can stop it; Unity's
-		// string-based stop reaches only coroutines that were started by string.
+		// Started by name; StopAllCoroutines in OnFingerDown stops it with the person and logo
+		// coroutines it starts.
 		StartCoroutine("CoIntro");
 		
 		// Logo and stars start fully transparent so that the colour tweens in CoFadeLogo reveal
@@ -119,7 +119,9 @@ public class IntroController : MonoBehaviour {
 			// Kill with no target stops every HOTween tween, the walk bobbing included, so nothing
 			// keeps animating during the scene switch.
 			HOTween.Kill();
-			StopCoroutine("CoIntro");
+			StopAllCoroutines();
+			person0Walk.canPlay = false;
+			person1Walk.canPlay = false;
 			FinishIntro();
 		}
 	}

@@ -388,7 +388,7 @@ public class MainController : MonoBehaviour
         HOTween.To(bgWall, 2.8f, "localPosition", new Vector3(bgWall.localPosition.x, 0f, bgWall.localPosition.z), false, EaseType.EaseInOutSine, 0f);
         HOTween.To(this.pipe, 2.9f, "localPosition", new Vector3(this.pipe.localPosition.x, this.pipe.localPosition.y - 2500f, this.pipe.localPosition.z), false, EaseType.EaseInOutSine, 0f);
         HOTween.To(this.pipe2, 2.9f, "localPosition", new Vector3(this.pipe2.localPosition.x, this.pipe2.localPosition.y - 2700f, this.pipe2.localPosition.z), false, EaseType.EaseInOutSine, 0f);
-        HOTween.To(this.pipe3, 3f, "localPosition", new Vector3(this.pipe2.localPosition.x, this.pipe2.localPosition.y - 4500f, this.pipe2.localPosition.z), false, EaseType.EaseInOutSine, 0f);
+        HOTween.To(this.pipe3, 3f, "localPosition", new Vector3(this.pipe3.localPosition.x, this.pipe3.localPosition.y - 4500f, this.pipe3.localPosition.z), false, EaseType.EaseInOutSine, 0f);
 
         yield return new WaitForSeconds(2.7f);
 

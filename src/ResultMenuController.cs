@@ -188,7 +188,7 @@ public class ResultMenuController : MonoBehaviour
                     highscores = JsonConvert.DeserializeObject<Highscores>(ObscuredPrefs.GetString("highscores" + ObscuredPrefs.GetString("gameMode")));
 
                     //create new score object                    
-                    int combinedScore = int.Parse(totalScore.ToString() + pI.potionScore.ToString());
+                    int combinedScore = totalScore * 1000 + pI.potionScore;
                     highscores.scores.Add(new Score(totalScore, pI.potionScore, combinedScore, pI.potionName, string.Empty, iconData));
 
                     //custom sort
@@ -227,7 +227,7 @@ public class ResultMenuController : MonoBehaviour
                     highscores = new Highscores();
                     highscores.scores = new List<Score>();
 
-                    int combinedScore = int.Parse(totalScore.ToString() + AchievementManager.Instance.GetBestPotionScore().ToString());
+                    int combinedScore = totalScore * 1000 + AchievementManager.Instance.GetBestPotionScore();
                     highscores.scores.Add(new Score(totalScore, pI.potionScore, combinedScore, pI.potionName, string.Empty, iconData));
                 }
                 //serialize and save
@@ -271,7 +271,7 @@ public class ResultMenuController : MonoBehaviour
                     }
                 }
 
-                int combinedScore = int.Parse(totalScore.ToString() + pI.potionScore.ToString());
+                int combinedScore = totalScore * 1000 + pI.potionScore;
                 resultItem.Display(0, totalScore, pI.potionScore, ObscuredPrefs.GetString("username"), iconData);
 
                 StartCoroutine(CoUploadDailyScore(totalScore, pI.potionScore, combinedScore, iconData));

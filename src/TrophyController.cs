@@ -110,17 +110,17 @@ public class TrophyController : MonoBehaviour
         this.loadStateTasks = LoadState.loading;
 
         this.androidHighscoreManager.RequestHighscores(this.leaderBoardIDTotal, LeaderBoardType.total);
-        while (this.loadStateTotal != LoadState.finished)
+        while (this.loadStateTotal == LoadState.loading)
         {
             yield return null;
         }
         this.androidHighscoreManager.RequestHighscores(this.leaderBoardIDPotion, LeaderBoardType.potion);
-        while (this.loadStatePotion != LoadState.finished)
+        while (this.loadStatePotion == LoadState.loading)
         {
             yield return null;
         }
         this.androidHighscoreManager.RequestHighscores(this.leaderBoardIDTasks, LeaderBoardType.tasks);
-        while (this.loadStateTasks != LoadState.finished)
+        while (this.loadStateTasks == LoadState.loading)
         {
             yield return null;
         }
@@ -264,8 +264,8 @@ public class TrophyController : MonoBehaviour
     private void Start()
 	{
         LoadManager.Instance.StartCoroutine(LoadManager.Instance.CoHideLoadOverlay(350));
-        StartCoroutine(this.CoCheckGameCenter());
         DisplayErrorText(ErrorType.loading);
+        StartCoroutine(this.CoCheckGameCenter());
         StartCoroutine(this.CoDisplayMenu());
         
     }

@@ -17,6 +17,8 @@ public class TutorialArrow : MonoBehaviour {
     public void PointTo()
     {
         canPoint = true;
+        StopCoroutine(pointRoutine);
+        pointRoutine = CoPoint();
         StartCoroutine(pointRoutine);
         sprite.SortingOrder = GameController.Instance.GetNextHighestSortLayer();
     }

@@ -1,8 +1,8 @@
 /*
  * Runs the name-entry popup. Setup slides it onto the screen, and each text change copies the
  * field's text into usernameInput. The OK button strips the entry down to ASCII letters and
- * digits, saves it as "username", sets usernameInputDone, then slides the popup away and destroys
- * it.
+ * digits and, when any are left, saves it as "username", sets usernameInputDone, then slides the
+ * popup away and destroys it.
  */
 using DG.Tweening;
 using System;
@@ -50,14 +50,16 @@ public class UsernameMenuController : MonoBehaviour
 	{
 		this.usernameInput = textInput.Text;
 
-        // An empty field does nothing and leaves the popup open. Whitespace is removed, then every
-        // remaining non-alphanumeric run, so "Ann-Marie 2" becomes "AnnMarie2".
+        // An entry without letters or digits does nothing and leaves the popup open. Whitespace is
+        // removed, then every remaining non-alphanumeric run, so "Ann-Marie 2" becomes "AnnMarie2".
         if (!String.IsNullOrEmpty(this.usernameInput))
 		{
             print(this.usernameInput);
             string sNewName = Regex.Replace(this.usernameInput, @"\s+", String.Empty);
             sNewName = Regex.Replace(sNewName, @"[^0-9a-zA-Z]+", String.Empty);
             print(sNewName);
+			if (sNewName == String.Empty)
+				return;
 			ObscuredPrefs.SetString("username", sNewName);
 			ObscuredPrefs.Save();
 			this.usernameInputDone = true;

@@ -151,6 +151,8 @@ public class ExampleTests : IDisposable
 		list.Shuffle();
 		Assert.Equal(Enumerable.Range(0, 20), list.OrderBy(i => i));
 		Assert.Equal(new[] { "a", "b", "X", "c", "d", "Y" }, new[] { "a", "b", "c", "d" }.Mix(new[] { "X", "Y" }));
+		Assert.Equal(new[] { "a", "X", "b", "Y", "c", "Z", "d", "e" }, new[] { "a", "b", "c", "d", "e" }.Mix(new[] { "X", "Y", "Z" }));
+		Assert.Equal(new[] { "a", "b" }, new[] { "a", "b" }.Mix(new string[0]));
 		Assert.Equal(new[] { "X", "a", "b", "Y", "c", "d" }, new[] { "a", "b", "c", "d" }.MixSpecial(new[] { "X", "Y" }));
 		Assert.Equal(new[] { "X", "a", "b", "Y", "c", "d" }, new[] { "X", "Y" }.MixSpecial(new[] { "a", "b", "c", "d" }));
 	}

@@ -166,6 +166,9 @@ public class GameTests
 		{
 			play.Do("tap btnDaily", "wait 1", "tap okButton", "wait 1");
 			Assert.Contains(LanguageManager.GetText("daily.username.desc"), play.Screen());
+			play.Do("type -- !", "tap okButton", "wait 1");
+			Assert.Contains(LanguageManager.GetText("daily.username.desc"), play.Screen());
+			Assert.Equal("", ObscuredPrefs.GetString("username"));
 			play.Do("type Ann-Marie 2", "tap okButton", "wait 8");
 			Assert.Equal("AnnMarie2", ObscuredPrefs.GetString("username"));
 			Assert.Equal("daily", ObscuredPrefs.GetString("gameMode"));
@@ -357,6 +360,19 @@ public class GameTests
 			Assert.Equal(4, play.GC.flippedCards.Count);
 			Assert.NotNull(play.GC.currentCustomer);
 			Assert.Empty(Engine.Errors);
+			var pool = PathologicalGames.PoolManager.Pools["Pool"];
+			Transform arrow = pool.Spawn("TutorialArrow");
+			arrow.GetComponent<TutorialArrow>().PointTo();
+			play.Do("wait 0.5");
+			pool.Despawn(arrow);
+			arrow = pool.Spawn("TutorialArrow");
+			arrow.position = new Vector3(0f, 300f, 0f);
+			arrow.GetComponent<TutorialArrow>().PointTo();
+			for (int i = 0; i < 15; i++)
+			{
+				play.Do("wait 0.1");
+				Assert.InRange(arrow.position.y, 299f, 351f);
+			}
 		}
 	}
 
@@ -380,6 +396,9 @@ public class GameTests
 		using (var play = new Play().ToMainMenu())
 		{
 			play.Do("tap btnTrophy", "wait 4");
+			Assert.Contains(LanguageManager.GetText("trophy.error.noinet"), play.Screen());
+			Application.internetReachability = NetworkReachability.NotReachable;
+			play.Do("tap closeButton", "wait 3", "tap btnTrophy", "wait 4");
 			Assert.Contains(LanguageManager.GetText("trophy.error.noinet"), play.Screen());
 		}
 	}

@@ -210,6 +210,23 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void ACustomerComesToTheFrontWhenTheSoundWasTurnedOnWhileItWaited()
+	{
+		using (var play = Game(() => ObscuredPrefs.SetBool("sound", false)))
+		{
+			play.GC.customerController.customers[play.GC.customerController.currentCustomer] = "KOBESCH";
+			foreach (string stack in Play.Stacks) play.Do("drag " + stack, "wait 0.5");
+			play.Do("wait 8");
+			AudioController.SetCategoryVolume("Sound", 1f);
+			foreach (string stack in Play.Stacks) play.Do("drag " + stack, "wait 0.5");
+			play.Do("wait 8");
+			Assert.Equal("KOBESCH", play.GC.currentCustomer.customerType);
+			Assert.Equal(Vector3.one, play.GC.currentCustomer.bubbleLike.localScale);
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
 	public void ATapEndsTheBrewingShowWithThePotionAtTheCustomerAndItsReaction()
 	{
 		using (var play = Game())
@@ -270,6 +287,9 @@ public class RuleTests
 			string[] today = tasks(new DateTime(2026, 12, 18, 9, 0, 0).ToString());
 			Assert.Equal(today, tasks(new DateTime(2026, 12, 18, 23, 0, 0).ToString()));
 			Assert.NotEqual(today, tasks(new DateTime(2026, 12, 19, 9, 0, 0).ToString()));
+			var targets = Enumerable.Range(0, 120).SelectMany(d => tasks(new DateTime(2026, 1, 1).AddDays(d).ToString())).SelectMany(t => t.Split('/'))
+				.Select(part => part.Split(',')).Where(part => part[0] == "3" || part[0] == "4").ToLookup(part => part[0], part => part[2]);
+			Assert.True(targets["3"].Distinct().Count() > 1 && targets["4"].Distinct().Count() > 1);
 
 			var manager = AchievementManager.Instance;
 			ObscuredPrefs.SetString("achievement0", "3,0,1,empty,empty/empty");
@@ -304,7 +324,7 @@ public class RuleTests
 	public void LocalHighscoreTableKeepsTheBestTenInOrder()
 	{
 		using (var play = Game(() => ObscuredPrefs.SetString("highscoresnormal", JsonConvert.SerializeObject(new Highscores {
-			scores = Enumerable.Range(1, 10).Select(i => new Score(i * 10, 1, int.Parse(i * 10 + "1"), "pair/circle/empty", "", "circle/empty")).ToList() }))))
+			scores = Enumerable.Range(1, 10).Select(i => new Score(i * 10, 15, i * 10000 + 15, "pair/circle/empty", "", "circle/empty")).ToList() }))))
 		{
 			play.GC.totalScore = 44;
 			FaceUp(play, "circle/1#non/empty/empty", null, null, null);
@@ -314,7 +334,7 @@ public class RuleTests
 			var scores = JsonConvert.DeserializeObject<Highscores>(ObscuredPrefs.GetString("highscoresnormal")).scores;
 			Assert.Equal(10, scores.Count);
 			Assert.Equal(new[] { 100, 90, 80, 70, 60, 50, 45, 40, 30, 20 }, scores.Select(s => s.score));
-			Assert.Equal(451, scores[6].combinedScore);
+			Assert.Equal(45001, scores[6].combinedScore);
 		}
 	}
 

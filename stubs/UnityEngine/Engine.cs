@@ -83,6 +83,7 @@ namespace UnityEngine
 			timedDestroys.Clear(); pendingAwake.Clear(); loaded.Clear(); keysUp.Clear();
 			pendingScene = null; loadingDepth = 0; AssetDepth = 0; activeScene = string.Empty;
 			Time.time = 0f; Time.deltaTime = 0f; Time.frameCount = 0; QuitRequested = false;
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			Errors.Clear();
 			OnReset?.Invoke();
 		}
