@@ -547,15 +547,10 @@ public class GameController : MonoBehaviour
 		}
 		else if (flippedCards.Count == 0)
 		{
-			FlipCards();
-		}
-	}
-
-	private void FlipCards()
-	{
-		for (int i = 0; i < 4; i++)
-		{
-			FlipCardFromDeck(i);
+			for (int i = 0; i < 4; i++)
+			{
+				FlipCardFromDeck(i);
+			}
 		}
 	}
 
