@@ -83,18 +83,12 @@ public class Card : MonoBehaviour {
 
     private Color32 GetColorForSymbol(string symbol)
     {
-        Color32 blue = new Color32 (32, 161, 251, 255);
-        Color32 circleColor = blue;
-        Color32 green = new Color32 (114, 178, 97, 255);
-        Color32 squareColor = green;
-        Color32 yellow = new Color32 (253, 210, 77, 255);
-        Color32 triangleColor = yellow;
-        Color32 black = new Color32 (0, 0, 0, 255);
-        Color32 skullColor = black;
-        Color32 red = new Color32 (246, 59, 59, 255);
-        Color32 xColor = red;
-        Color32 magenta = new Color32 (228, 0, 255, 255);
-        Color32 sparkleColor = magenta;
+        Color32 circleColor = new Color32 (32, 161, 251, 255);
+        Color32 squareColor = new Color32 (114, 178, 97, 255);
+        Color32 triangleColor = new Color32 (253, 210, 77, 255);
+        Color32 skullColor = new Color32 (0, 0, 0, 255);
+        Color32 xColor = new Color32 (246, 59, 59, 255);
+        Color32 sparkleColor = new Color32 (228, 0, 255, 255);
 
         if (symbol == "circle")
         {

@@ -125,8 +125,7 @@ public class DailyController : MonoBehaviour {
 		yield return www;
 
 		if(www.error == null) {
-			string idString = www.text; //get string
-			string newIdString = System.Text.RegularExpressions.Regex.Replace(idString, @"\s+", "");
+			string newIdString = System.Text.RegularExpressions.Regex.Replace(www.text, @"\s+", "");
 			CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("ID",newIdString);
 			CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.Save();
 

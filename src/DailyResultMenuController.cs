@@ -49,10 +49,8 @@ public class DailyResultMenuController : MonoBehaviour {
 		string descStr = LanguageManager.GetText("error.done");
 		descStr += "\n";
 
-		TimeSpan timeLeft = new TimeSpan();
-
 		DateTime tomorrow = new DateTime(time.Year,time.Month,time.Day,23,59,59);
-		timeLeft = tomorrow - time;
+		TimeSpan timeLeft = tomorrow - time;
 
 		descStr += timeLeft.Hours + "h " + timeLeft.Minutes + "m " + timeLeft.Seconds + "s";
 
@@ -69,8 +67,7 @@ public class DailyResultMenuController : MonoBehaviour {
 
 		errorText.SetText(LanguageManager.GetText("error.loading"));
 
-		DateTime fixedDailyTime = new DateTime();
-		fixedDailyTime = Convert.ToDateTime(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("fixedDailyGameTime"));
+		DateTime fixedDailyTime = Convert.ToDateTime(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("fixedDailyGameTime"));
 
 		string url = "http://game-server.example/alchemist/displayDailyScores.php?year=" + fixedDailyTime.Year + "&month=" + fixedDailyTime.Month + "&day=" + fixedDailyTime.Day;
 		WWW www = new WWW(url);
@@ -133,8 +130,7 @@ public class DailyResultMenuController : MonoBehaviour {
 
 		userErrorText.SetText(LanguageManager.GetText("error.loading"));
 
-		DateTime fixedDailyTime = new DateTime();
-		fixedDailyTime = Convert.ToDateTime(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("fixedDailyGameTime"));
+		DateTime fixedDailyTime = Convert.ToDateTime(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("fixedDailyGameTime"));
 
 		string url = "http://game-server.example/alchemist/getUserScore.php?year=" + fixedDailyTime.Year + "&month=" + fixedDailyTime.Month + "&day=" + fixedDailyTime.Day + "&id=" + CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("ID");
 		WWW www = new WWW(url);

@@ -14,7 +14,7 @@ using PathologicalGames;
 public class GameStateCreator : MonoBehaviour{
 	
 	public void CreateGameState(){
-		GameController gc = GameController.Instance.GetComponent<GameController>();
+		GameController gc = GameController.Instance;
 		// The saved state must be loaded before gameState is read on the next line.
 		SaveStateManager.Instance.LoadGameState();
 		GameState currentSaveData = SaveStateManager.Instance.gameState;

@@ -37,8 +37,7 @@ public class InteractionController : MonoBehaviour
 	// Utility functions
 	private Card GetCardFromGameObject(GameObject obj)
 	{
-		Card temp = obj.GetComponent<Card>();
-		return temp;
+		return obj.GetComponent<Card>();
 	}
 
 	IEnumerator CoResetCardPos(GameObject card, float cardX, float cardY) {
@@ -79,8 +78,7 @@ public class InteractionController : MonoBehaviour
 	
 	void CheckNewCardPos(float pos)
 	{
-		int	currNumOfPlayCards = GC.playCards.Count;
-		GC.newCardPosInPlayCards = currNumOfPlayCards;
+		GC.newCardPosInPlayCards = GC.playCards.Count;
 		
 		foreach (Card card in GC.playCards) 
 		{

@@ -148,9 +148,7 @@ public class MainController : MonoBehaviour
         // on a stored value it cannot parse.
         if (!String.IsNullOrEmpty(ObscuredPrefs.GetString("fixedDailyGameTime")))
 	    {
-            DateTime oDate;
-            oDate = new DateTime();
-            oDate = Convert.ToDateTime(ObscuredPrefs.GetString("fixedDailyGameTime"));
+            DateTime oDate = Convert.ToDateTime(ObscuredPrefs.GetString("fixedDailyGameTime"));
             // UTC is converted to local time and only .Date is compared, so any stored time on
             // today's local calendar day matches.
             DateTime now = DateTime.UtcNow.ToLocalTime();

@@ -58,8 +58,6 @@ public class ResultMenuController : MonoBehaviour
 
     private string EncryptRJ256(string prm_key, string prm_iv, string prm_text_to_encrypt)
     {
-        string sToEncrypt = prm_text_to_encrypt;
-
         RijndaelManaged myRijndael = new RijndaelManaged();    myRijndael.Padding = PaddingMode.Zeros;    myRijndael.Mode = CipherMode.CBC;    myRijndael.KeySize = 256;
         myRijndael.BlockSize = 256;
 
@@ -71,7 +69,7 @@ public class ResultMenuController : MonoBehaviour
         MemoryStream msEncrypt = new MemoryStream();
         CryptoStream csEncrypt = new CryptoStream(msEncrypt, encryptor, CryptoStreamMode.Write);
 
-        byte[] toEncrypt = Encoding.ASCII.GetBytes(sToEncrypt);
+        byte[] toEncrypt = Encoding.ASCII.GetBytes(prm_text_to_encrypt);
 
         csEncrypt.Write(toEncrypt, 0, toEncrypt.Length);
         csEncrypt.FlushFinalBlock();
@@ -307,8 +305,7 @@ public class ResultMenuController : MonoBehaviour
 
             errorText.SetText(LanguageManager.GetText("error.upload"));
 
-            DateTime fixedDailyTime = new DateTime();
-            fixedDailyTime = Convert.ToDateTime(ObscuredPrefs.GetString("fixedDailyTime"));
+            DateTime fixedDailyTime = Convert.ToDateTime(ObscuredPrefs.GetString("fixedDailyTime"));
 
             string infoString = ObscuredPrefs.GetString("ID") + "," + score + "," + potionScore + "," + combinedScore + "," + ObscuredPrefs.GetString("username") + ","
                               + fixedDailyTime.Year + "-" + fixedDailyTime.Month + "-" + fixedDailyTime.Day + "," + potionIconData;
@@ -334,8 +331,7 @@ public class ResultMenuController : MonoBehaviour
         print("display highscores");
         errorText.SetText(LanguageManager.GetText("error.loading"));
 
-        DateTime fixedDailyTime = new DateTime();
-        fixedDailyTime = Convert.ToDateTime(ObscuredPrefs.GetString("fixedDailyTime"));
+        DateTime fixedDailyTime = Convert.ToDateTime(ObscuredPrefs.GetString("fixedDailyTime"));
 
         string url = "http://www.game-studio.example/alchemist/displayDailyScores.php?year=" + fixedDailyTime.Year + "&month=" + fixedDailyTime.Month + "&day=" + fixedDailyTime.Day;
         WWW www = new WWW(url);

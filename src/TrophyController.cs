@@ -190,9 +190,7 @@ public class TrophyController : MonoBehaviour
 
     private int DisplayScores(int yPos)
     {
-        int scoreAmount = 50;
-
-        scoreAmount = 30;
+        int scoreAmount = 30;
 
         for (int s = 1; s <= scoreAmount; s++)
         {
@@ -208,14 +206,12 @@ public class TrophyController : MonoBehaviour
 
                 scoreItem.rankText.SetText(s.ToString() + ".");
 
-                string score = highscore.LongScore.ToString();
-                scoreItem.scoreText.SetText(score);
+                scoreItem.scoreText.SetText(highscore.LongScore.ToString());
 
 
             
 
-                string playerString = highscore.Player.name;
-                string name = Regex.Replace(playerString, "[^0-9a-zA-Z\\s]+", string.Empty);
+                string name = Regex.Replace(highscore.Player.name, "[^0-9a-zA-Z\\s]+", string.Empty);
                 scoreItem.playerNameText.SetTextWithMaxLines(name, 1);
                 yPos -= 170;
             }

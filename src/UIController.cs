@@ -176,7 +176,6 @@ public class UIController : MonoBehaviour
 	public void UpdateScoreDisplay()
 	{
 		Color32 color = new Color32(0,0,0,255);
-		Color32 white = new Color32(255,255,255,255);
 		
 		turnScoreText.text = GC.turnScore.ToString();
 		turnScoreText.Commit();
