@@ -236,9 +236,9 @@ public class Card : MonoBehaviour {
         {
             '/'
         });
-        this.corner.color = this.GetColorForSymbol(cardValueSplit[0].ToString());
-        this.cornerIcon.color = this.GetColorForSymbol(cardValueSplit[0].ToString());
-        this.icon.SetSprite("cardArrowIcon" + cardValueSplit[0].ToString());
+        this.corner.color = this.GetColorForSymbol(cardValueSplit[0]);
+        this.cornerIcon.color = this.GetColorForSymbol(cardValueSplit[0]);
+        this.icon.SetSprite("cardArrowIcon" + cardValueSplit[0]);
         switch (deckIndex)
         {
             case 0:
@@ -255,8 +255,8 @@ public class Card : MonoBehaviour {
                 break;
         }
         this.card.color = new Color(1f, 1f, 1f, 1f);
-        this.type = cardValueSplit[0].ToString();
-        this.value = int.Parse(cardValueSplit[1].ToString());
+        this.type = cardValueSplit[0];
+        this.value = int.Parse(cardValueSplit[1]);
         if (this.type == "skull")
         {
             this.value *= -1;

@@ -144,9 +144,9 @@ public class DeckCreator : MonoBehaviour {
 				var randIndex = UnityEngine.Random.Range (0, deckList [i].Count);
 				deckList [i].Insert (randIndex, "skull/1");
 				randIndex = UnityEngine.Random.Range (0, deckList [i].Count);
-				deckList [i].Insert ((int)randIndex, "skull/2");
+				deckList [i].Insert (randIndex, "skull/2");
 				randIndex = UnityEngine.Random.Range (0, deckList [i].Count);
-				deckList [i].Insert ((int)randIndex, "skull/3");
+				deckList [i].Insert (randIndex, "skull/3");
 			}
 		}
 

@@ -23,7 +23,7 @@ public class DeleteAndCreateInSameFrame : MonoBehaviour {
 		while (true) {
 			// The new pool registers under the prefab's poolName, which is the name Destroy looks
 			// up below.
-			var pool = Instantiate(poolPrefab) as SpawnPool;
+			var pool = Instantiate(poolPrefab);
 			yield return new WaitForSeconds(2f);
 			
 			// Delete the pool
@@ -32,7 +32,7 @@ public class DeleteAndCreateInSameFrame : MonoBehaviour {
 			PoolManager.Pools.Destroy(pool.poolName);
 			
 			// Create and wait again.
-			pool = Instantiate(poolPrefab) as SpawnPool;
+			pool = Instantiate(poolPrefab);
 			yield return new WaitForSeconds(2f);
 			
 			// Deleting all will also unregister pools. This can be called at 

@@ -61,7 +61,7 @@ public static class ExtensionMethods
             secondCount = second.Count();
         }
 
-        float everyXParam = Mathf.Floor((float)firstCount / (float)secondCount) + 1;
+        float everyXParam = Mathf.Floor((float)firstCount / secondCount) + 1;
 
         // amount of elements to return (sum of firstCount + secondCount)
         int totalElementCount = firstCount + secondCount;

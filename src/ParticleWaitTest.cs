@@ -28,8 +28,7 @@ public class ParticleWaitTest : MonoBehaviour {
 			// emitter wil be despawned automatically when it is ready, 
 			// so we don't need to call Despawn()
 			ParticleSystem emitter = 
-					particlesPool.Spawn(prefab, prefabXform, prefabRot) 
-							as ParticleSystem;
+					particlesPool.Spawn(prefab, prefabXform, prefabRot);
 			while(emitter.IsAlive(true)) yield return new WaitForSeconds(3f);
 			
 			// This one won't despawn, so we need to do it manually

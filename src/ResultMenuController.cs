@@ -774,7 +774,7 @@ public class ResultMenuController : MonoBehaviour
             ObscuredPrefs.Save();
 
             //instantiate and move complete particles to achievement
-            GameObject completePart = (Instantiate(completeParticlePrefab) as GameObject);
+            GameObject completePart = Instantiate(completeParticlePrefab);
             completePart.transform.position = boxes[achievementIds[i]].transform.position;
             completePart.GetComponent<SortingLayerExposed>().UpdateOrder(boxes[achievementIds[i]].SortingOrder + 15);
 

@@ -121,7 +121,7 @@ public class SettingsMenuController : MonoBehaviour {
             }
             if (!AudioController.IsPlaying("theme") && AudioController.GetCategoryVolume("Music") != 0.0f)
             {
-                AudioController.Play("theme", 1, 0, (float)Random.Range(100, 250)).FadeIn(1);
+                AudioController.Play("theme", 1, 0, Random.Range(100, 250)).FadeIn(1);
             }
         }
 

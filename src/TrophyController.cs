@@ -140,7 +140,7 @@ public class TrophyController : MonoBehaviour
 
             TrophyHeaderController headerItem = UnityEngine.Object.Instantiate<GameObject>(this.trophyHeaderItem).GetComponent<TrophyHeaderController>();
             headerItem.transform.parent = this.content;
-            headerItem.transform.localPosition = new Vector3((float)x, (float)y, 3f);
+            headerItem.transform.localPosition = new Vector3(x, y, 3f);
             headerItem.headerText.SetTextWithMaxLines(LanguageManager.GetText("button.totalgold"), 1);
 
             y -= 260;
@@ -153,7 +153,7 @@ public class TrophyController : MonoBehaviour
             y -= 60;
             headerItem = UnityEngine.Object.Instantiate<GameObject>(this.trophyHeaderItem).GetComponent<TrophyHeaderController>();
             headerItem.transform.parent = this.content;
-            headerItem.transform.localPosition = new Vector3((float)x, (float)y, 3f);
+            headerItem.transform.localPosition = new Vector3(x, y, 3f);
             headerItem.headerText.SetTextWithMaxLines(LanguageManager.GetText("button.bestpotion"), 1);
 
             y -= 260;
@@ -167,7 +167,7 @@ public class TrophyController : MonoBehaviour
             y -= 60;
             headerItem = UnityEngine.Object.Instantiate<GameObject>(this.trophyHeaderItem).GetComponent<TrophyHeaderController>();
             headerItem.transform.parent = this.content;
-            headerItem.transform.localPosition = new Vector3((float)x, (float)y, 3f);
+            headerItem.transform.localPosition = new Vector3(x, y, 3f);
             headerItem.headerText.SetTextWithMaxLines(LanguageManager.GetText("button.mosttasks"), 1);
 
             y -= 260;
@@ -182,7 +182,7 @@ public class TrophyController : MonoBehaviour
       
         
 
-            this.content.transform.localPosition = new Vector3(this.content.transform.localPosition.x, (float)0, this.content.transform.localPosition.z);
+            this.content.transform.localPosition = new Vector3(this.content.transform.localPosition.x, 0f, this.content.transform.localPosition.z);
 
         }
 
@@ -248,7 +248,7 @@ public class TrophyController : MonoBehaviour
 	{
         yield return new WaitForSeconds(0.1f);
         AudioController.Play("openScroll");
-        HOTween.To(this.menu, 1f, "localPosition", new Vector3(0f, (float)(-(UIUtility.GetScreenHeight() / 2)), 0f), false, EaseType.EaseOutBack, 0f);
+        HOTween.To(this.menu, 1f, "localPosition", new Vector3(0f, -(UIUtility.GetScreenHeight() / 2), 0f), false, EaseType.EaseOutBack, 0f);
         yield return new WaitForSeconds(0.9f);
 
         StartCoroutine(UIUtility.CoShake(3f, 0.15f, GameObject.Find("UI").gameObject));

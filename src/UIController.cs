@@ -150,7 +150,7 @@ public class UIController : MonoBehaviour
 			{
 				string[] front = card.Split('#');
 				string[] items = front[0].Split('/');
-            	string item = items[0].ToString();
+            	string item = items[0];
 				if(item == "skull")
 					amount++;
 			}
