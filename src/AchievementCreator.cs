@@ -19,17 +19,17 @@ public class AchievementCreator : MonoBehaviour {
 		for(int y = 0; y < 3; y++) {
 			string achievement = string.Empty;
 
-			List<int> subRolls0 = new List<int>() {0,1,2};
-			List<int> subRolls1 = new List<int>() {0,1};
+			List<int> totalScoreMetrics = new List<int>() {0,1,2};
+			List<int> cardScoreMetrics = new List<int>() {0,1};
 
-			List<string> subRolls2 = new List<string>() {"circle", "square", "triangle", "x", "skull"};
-			List<string> subRolls4 = new List<string>() {"pair", "tripple", "double", "mix", "set"};
+			List<string> cardTypes = new List<string>() {"circle", "square", "triangle", "x", "skull"};
+			List<string> recipeTypes = new List<string>() {"pair", "tripple", "double", "mix", "set"};
 
-			List<int> subRolls6 = new List<int>() {5,10,15,20,25};
+			List<int> recipePoints = new List<int>() {5,10,15,20,25};
 
-			List<string> values1 = new List<string>() {"3,4,5,6,7,8,9,10", "3,4,5,6,7,8"};
-			List<string> values2 = new List<string>() {"60,65,75,80,85,90,95,100", "8,12,15,18,20,25", "25,30,35,40,45,50", "25,30,35,40,45,50"};
-			List<string> valuesIndex3 = new List<string>() {"0","0","3,4,5,6,7,8","5,6,7,8,9,10","3,4,5","3,4,5,6,7,8,9,10,11,12","0"};
+			List<string> cardScoreRanges = new List<string>() {"3,4,5,6,7,8,9,10", "3,4,5,6,7,8"};
+			List<string> totalScoreRanges = new List<string>() {"60,65,75,80,85,90,95,100", "8,12,15,18,20,25", "25,30,35,40,45,50", "25,30,35,40,45,50"};
+			List<string> countRanges = new List<string>() {"0","0","3,4,5,6,7,8","5,6,7,8,9,10","3,4,5","3,4,5,6,7,8,9,10,11,12","0"};
 					
 			int constraintRolls = 1;
 			
@@ -50,112 +50,112 @@ public class AchievementCreator : MonoBehaviour {
 			    achievement += rolls[index];
 				achievement += ",";
 
-				switch(rolls[index]) {
-					case 0: 
-						int i0 = rand.Next(0,subRolls0.Count);
-						achievement += subRolls0[i0];
+				switch((Achievement.type)rolls[index]) {
+					case Achievement.type.totalScore: 
+						int subTypeIndex = rand.Next(0,totalScoreMetrics.Count);
+						achievement += totalScoreMetrics[subTypeIndex];
 						achievement += ",";
 
-						print("subTypeIndex = " + i0 + " / values: " + values2[i0]);
+						print("subTypeIndex = " + subTypeIndex + " / values: " + totalScoreRanges[subTypeIndex]);
 
-						string[] values = values2[i0].Split(',');
+						string[] values = totalScoreRanges[subTypeIndex].Split(',');
 						
 						achievement += values[rand.Next(0,values.Length)];
 						achievement += ",";
 
 						achievement += "empty,empty";
 
-					break; //color
-					case 1:
-						i0 = 0;
+					break;
+					case Achievement.type.cardScore:
+						subTypeIndex = 0;
 
-						achievement += subRolls1[i0];
+						achievement += cardScoreMetrics[subTypeIndex];
 						achievement += ",";
 
-						values = values1[i0].Split(',');
+						values = cardScoreRanges[subTypeIndex].Split(',');
 						
 						achievement += values[rand.Next(0,values.Length)];
 						achievement += ",";
 
 						achievement += "empty,empty";
-					break; //wall
-					case 2:
-						i0 = 0;
-						achievement += subRolls1[i0];
+					break;
+					case Achievement.type.cardScoreOfType:
+						subTypeIndex = 0;
+						achievement += cardScoreMetrics[subTypeIndex];
 						achievement += ",";
 
-						int i1 = rand.Next(0,subRolls2.Count);
+						int listIndex = rand.Next(0,cardTypes.Count);
 
-						values = values1[i0].Split(',');
+						values = cardScoreRanges[subTypeIndex].Split(',');
 						
 						string value = values[rand.Next(0,values.Length)];
 
-						if(subRolls2[i1] == "skull" && int.Parse(value) > 3)
+						if(cardTypes[listIndex] == "skull" && int.Parse(value) > 3)
 							value = "3";
 
 						achievement += value;
 						achievement += ",";
-						achievement += subRolls2[i1];
+						achievement += cardTypes[listIndex];
 
 						achievement += ",";
 
 						achievement += "empty";
-					break; //pairs
-					case 3:
+					break;
+					case Achievement.type.recipeCount:
 						achievement += "0,";
 
-						string[] rangeValues = valuesIndex3[3].Split(',');
+						string[] rangeValues = countRanges[3].Split(',');
 						
 						achievement += rangeValues[rand.Next(0,rangeValues.Length)];
 						achievement += ",empty,empty";
-					break; //triangle
-					case 4:
+					break;
+					case Achievement.type.recipeCountOfType:
 						achievement += "0,";
-						rangeValues = valuesIndex3[4].Split(',');
+						rangeValues = countRanges[4].Split(',');
 
 						achievement += rangeValues[rand.Next(0,rangeValues.Length)];
 						achievement += ",";
 
-						i1 = rand.Next(0,subRolls4.Count);
+						listIndex = rand.Next(0,recipeTypes.Count);
 
-						achievement += subRolls4[i1];
+						achievement += recipeTypes[listIndex];
 
 						achievement += ",";
 						achievement += "empty";
 
-					break; //circle
-					case 5:
+					break;
+					case Achievement.type.countOfBonusCollected:
 						achievement += "0,";
-						rangeValues = valuesIndex3[5].Split(',');
+						rangeValues = countRanges[5].Split(',');
 
 						achievement += rangeValues[rand.Next(0,rangeValues.Length)];
 						achievement += ",empty,empty";
 
-					break; //tripple clear
-					case 6:
+					break;
+					case Achievement.type.recipeOfTypeWithPoints:
 						achievement += "0,";
-						achievement += subRolls6[rand.Next(0,subRolls6.Count)];
+						achievement += recipePoints[rand.Next(0,recipePoints.Count)];
 						achievement += ",";
 
-						i1 = rand.Next(0,subRolls2.Count);
+						listIndex = rand.Next(0,cardTypes.Count);
 
-						if(subRolls2[i1] == "skull") {
+						if(cardTypes[listIndex] == "skull") {
 							achievement += "circle";
 							achievement += ",";
 						}
 						else {
-							achievement += subRolls2[i1];
+							achievement += cardTypes[listIndex];
 							achievement += ",";
 						}
 
-						List<string> subRolls4StileList = new List<string>(subRolls4);
-						subRolls4StileList.Remove("mix");
+						List<string> recipeTypesWithoutMix = new List<string>(recipeTypes);
+						recipeTypesWithoutMix.Remove("mix");
 
-						i1 = rand.Next(0,subRolls4StileList.Count);
+						listIndex = rand.Next(0,recipeTypesWithoutMix.Count);
 
-						achievement += subRolls4StileList[i1];
+						achievement += recipeTypesWithoutMix[listIndex];
 
-					break; //clear tiles
+					break;
 				}
 
 				if(constraintRolls == 1) {

@@ -121,128 +121,128 @@ public class DailyTasksManager : MonoBehaviour {
 		
 
 		for(int i = 0; i < 3; i++) {			
-			string rA = string.Empty;
+			string achievement = string.Empty;
 
-			List<int> colorIndex = new List<int>(new int[]{0,1,2});
-			List<int> colorIndex2 = new List<int>(new int[]{0,1});
-			List<string> shapeTypes = new List<string>(new string[]{"circle",  "square", "triangle", "x", "skull"});
-			List<string> ShapeTypes = new List<string>(new string[]{"pair", "tripple", "double", "mix", "set"});
-			List<int> ShapeCounts = new List<int>(new int[]{5,10,15,20,25});
-			List<string> ShapeRanges = new List<string>(new string[]{"3,4,5,6,7,8,9,10","3,4,5,6,7,8"});
-			List<string> ShapeRanges2 = new List<string>(new string[]{"60,65,75,80,85,90,95,100","8,12,15,18,20,25","25,30,35,40,45,50","25,30,35,40,45,50"});
-			List<string> ShapeRanges3 = new List<string>(new string[]{"0","0","3,4,5,6,7,8","5,6,7,8,9,10","3,4,5","3,4,5,6,7,8,9,10,11,12","0"});
+			List<int> totalScoreMetrics = new List<int>(new int[]{0,1,2});
+			List<int> cardScoreMetrics = new List<int>(new int[]{0,1});
+			List<string> cardTypes = new List<string>(new string[]{"circle",  "square", "triangle", "x", "skull"});
+			List<string> recipeTypes = new List<string>(new string[]{"pair", "tripple", "double", "mix", "set"});
+			List<int> recipePoints = new List<int>(new int[]{5,10,15,20,25});
+			List<string> cardScoreRanges = new List<string>(new string[]{"3,4,5,6,7,8,9,10","3,4,5,6,7,8"});
+			List<string> totalScoreRanges = new List<string>(new string[]{"60,65,75,80,85,90,95,100","8,12,15,18,20,25","25,30,35,40,45,50","25,30,35,40,45,50"});
+			List<string> countRanges = new List<string>(new string[]{"0","0","3,4,5,6,7,8","5,6,7,8,9,10","3,4,5","3,4,5,6,7,8,9,10,11,12","0"});
 			// Next(0,101) yields 0 to 100, and the 50 values below 50 make a task two-part about
 			// half the time.
-			int FA = 1;
+			int constraintRolls = 1;
 			if(rnd.Next(0,101) < 50) {
-				FA = 2;
+				constraintRolls = 2;
 			}
 
 			// Each part adds its type and four comma-separated fields, and a second part follows a
 			// slash; a one-part task ends in "/empty", as in "2,0,7,square,empty/empty".
 			int indexToUse = 0;
-			for(int j = 0; j < FA; j++) {
+			for(int j = 0; j < constraintRolls; j++) {
 
 				if(j == 1) {
-					rA += "/";
+					achievement += "/";
 				}
 
 				indexToUse = rnd.Next(0,typeIndex.Count);
-				rA += typeIndex[indexToUse];
-				rA +=",";
+				achievement += typeIndex[indexToUse];
+				achievement +=",";
 
 				// Determine Type
-				switch(typeIndex[indexToUse]) {
-				case 0:
-					int cIndex = rnd.Next(0,colorIndex.Count);
-					rA += colorIndex[cIndex];
-					rA +=",";
-					// The chosen color index also picks the value list, so color 2 draws from the
-					// third list.
-					string[] sR = ShapeRanges2[cIndex].Split(new char[]{','});
-					rA += sR[rnd.Next(0,sR.Length)];
-					rA +=",";
-					rA += "empty,empty";
+				switch((Achievement.type)typeIndex[indexToUse]) {
+				case Achievement.type.totalScore:
+					int subTypeIndex = rnd.Next(0,totalScoreMetrics.Count);
+					achievement += totalScoreMetrics[subTypeIndex];
+					achievement +=",";
+					// The chosen metric also picks the value list, so metric 2 draws from the third
+					// list.
+					string[] values = totalScoreRanges[subTypeIndex].Split(new char[]{','});
+					achievement += values[rnd.Next(0,values.Length)];
+					achievement +=",";
+					achievement += "empty,empty";
 					break;
-				case 1:
-					cIndex = 0;
-					rA += colorIndex2[cIndex];
-					rA +=",";
-					sR = ShapeRanges[cIndex].Split(new char[]{','});
-					rA += sR[rnd.Next(0,sR.Length)];
-					rA +=",";
-					rA += "empty,empty";
+				case Achievement.type.cardScore:
+					subTypeIndex = 0;
+					achievement += cardScoreMetrics[subTypeIndex];
+					achievement +=",";
+					values = cardScoreRanges[subTypeIndex].Split(new char[]{','});
+					achievement += values[rnd.Next(0,values.Length)];
+					achievement +=",";
+					achievement += "empty,empty";
 					break;
-				case 2:
-					cIndex = 0;
-					rA += colorIndex2[cIndex];
-					rA +=",";
-					int sIndex = rnd.Next(0,shapeTypes.Count);
-					sR = ShapeRanges[cIndex].Split(new char[]{','});
-					string count = sR[rnd.Next(0,sR.Length)];
-					if(shapeTypes[sIndex] == "skull") {
+				case Achievement.type.cardScoreOfType:
+					subTypeIndex = 0;
+					achievement += cardScoreMetrics[subTypeIndex];
+					achievement +=",";
+					int cardTypeIndex = rnd.Next(0,cardTypes.Count);
+					values = cardScoreRanges[subTypeIndex].Split(new char[]{','});
+					string count = values[rnd.Next(0,values.Length)];
+					if(cardTypes[cardTypeIndex] == "skull") {
 						if(int.Parse(count) > 3) {
 							count = "3";
 						}
 					}
-					rA += count;
-					rA +=",";
-					rA += shapeTypes[sIndex];
-					rA +=",";
-					rA += "empty";
+					achievement += count;
+					achievement +=",";
+					achievement += cardTypes[cardTypeIndex];
+					achievement +=",";
+					achievement += "empty";
 					break;
-				case 3:
-					rA += "0,";
-					sR = ShapeRanges3[3].Split(new char[]{','});
-					rA += sR[rnd.Next(0,sR.Length)];
-					rA += ",empty,empty";
+				case Achievement.type.recipeCount:
+					achievement += "0,";
+					values = countRanges[3].Split(new char[]{','});
+					achievement += values[rnd.Next(0,values.Length)];
+					achievement += ",empty,empty";
 					break;
-				case 4:
-					rA += "0,";
-					sR = ShapeRanges3[4].Split(new char[]{','});
-					rA += sR[rnd.Next(0,sR.Length)];
-					rA +=",";
-					int shIndex = rnd.Next(0,ShapeTypes.Count);
-					rA += ShapeTypes[shIndex];
-					rA +=",";
-					rA += "empty";
+				case Achievement.type.recipeCountOfType:
+					achievement += "0,";
+					values = countRanges[4].Split(new char[]{','});
+					achievement += values[rnd.Next(0,values.Length)];
+					achievement +=",";
+					int recipeTypeIndex = rnd.Next(0,recipeTypes.Count);
+					achievement += recipeTypes[recipeTypeIndex];
+					achievement +=",";
+					achievement += "empty";
 					break;
-				case 5:
-					rA += "0,";
-					sR = ShapeRanges3[5].Split(new char[]{','});
-					rA += sR[rnd.Next(0,sR.Length)];
-					rA += ",empty,empty";
+				case Achievement.type.countOfBonusCollected:
+					achievement += "0,";
+					values = countRanges[5].Split(new char[]{','});
+					achievement += values[rnd.Next(0,values.Length)];
+					achievement += ",empty,empty";
 					break;
-				case 6:
-					rA += "0,";
-					rA += ShapeCounts[rnd.Next(0,ShapeCounts.Count)];
-					rA += ",";
-					sIndex = rnd.Next(0,shapeTypes.Count);
+				case Achievement.type.recipeOfTypeWithPoints:
+					achievement += "0,";
+					achievement += recipePoints[rnd.Next(0,recipePoints.Count)];
+					achievement += ",";
+					cardTypeIndex = rnd.Next(0,cardTypes.Count);
 					// A skull is replaced by circle, and mix is excluded from the final word.
-					if(shapeTypes[sIndex] != "skull") {
-						rA += shapeTypes[sIndex];
-						rA += ",";
+					if(cardTypes[cardTypeIndex] != "skull") {
+						achievement += cardTypes[cardTypeIndex];
+						achievement += ",";
 					} else {
-						rA += "circle";
-						rA += ",";
+						achievement += "circle";
+						achievement += ",";
 					}
-					List<string> listToUse = new List<string>(ShapeTypes);
-					listToUse.Remove("mix");
+					List<string> recipeTypesWithoutMix = new List<string>(recipeTypes);
+					recipeTypesWithoutMix.Remove("mix");
 
-					rA += listToUse[rnd.Next(0,listToUse.Count)];
+					achievement += recipeTypesWithoutMix[rnd.Next(0,recipeTypesWithoutMix.Count)];
 					break;
 				}
 				
 				
-				if(FA == 1) {
-					rA += "/empty";
+				if(constraintRolls == 1) {
+					achievement += "/empty";
 				}
 				// The shrinking list is shared by all three tasks, and changing the order or
 				// number of Next calls anywhere here changes every task generated for a given
 				// seed.
 				typeIndex.RemoveAt(indexToUse);
 			}
-			CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("achievement" + i,rA);
+			CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("achievement" + i,achievement);
 			// Each task is stored under its index and reset to incomplete, and the ready flag is
 			// set and saved on every pass.
 			CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetBool("achievement" + i + "Complete",false);
