@@ -26,13 +26,13 @@ public class AchievementManager : MonoBehaviour {
 					achievementDescription += (" " + LanguageManager.GetText("achievement.description.and") + " ");
 				}
 				
-				string[] achievementString2 = achievementStrings[i].Split (',');
+				string[] achievementFields = achievementStrings[i].Split (',');
 				
-					int achievementType = int.Parse(achievementString2[0]);
-					int achievementTypeMetric = int.Parse (achievementString2[1]);
-					int achievementAmount = int.Parse (achievementString2[2]);
-					string achievementCardType = achievementString2[3];
-					string achievementRecipeType = achievementString2[4];
+					int achievementType = int.Parse(achievementFields[0]);
+					int achievementTypeMetric = int.Parse (achievementFields[1]);
+					int achievementAmount = int.Parse (achievementFields[2]);
+					string achievementCardType = achievementFields[3];
+					string achievementRecipeType = achievementFields[4];
 					
 					switch(((Achievement.type)achievementType)) {
 					case Achievement.type.totalScore: {
@@ -597,49 +597,49 @@ public class AchievementManager : MonoBehaviour {
 				string[] achievementStrings = ObscuredPrefs.GetString("achievement" + i).Split ('/');
 				
 				if(achievementStrings[1] == "empty") {
-					string[] achievementString2 = achievementStrings[0].Split (',');
+					string[] achievementFields = achievementStrings[0].Split (',');
 					
 					bool achievementComplete = false;
-					int achievementType = int.Parse(achievementString2[0]);
+					int achievementType = int.Parse(achievementFields[0]);
 					switch(((Achievement.type)achievementType)) {
 					case Achievement.type.totalScore: {
-						if(GetTotalAmountForMetric((Achievement.totalScoreMetric)int.Parse(achievementString2[1])) >= int.Parse(achievementString2[2])) {
+						if(GetTotalAmountForMetric((Achievement.totalScoreMetric)int.Parse(achievementFields[1])) >= int.Parse(achievementFields[2])) {
 							achievementComplete = true;
 						}
 						break;
 					}
 					case Achievement.type.cardScore: {
-						if(GetAmountForCardScoreMetric((Achievement.cardScoreMetric)int.Parse(achievementString2[1])) >= int.Parse(achievementString2[2])) {
+						if(GetAmountForCardScoreMetric((Achievement.cardScoreMetric)int.Parse(achievementFields[1])) >= int.Parse(achievementFields[2])) {
 							achievementComplete = true;
 						}
 						break;
 					}
 					case Achievement.type.cardScoreOfType: {
-						if(GetAmountForCardScoreMetricWithCardType((Achievement.cardScoreMetric)int.Parse(achievementString2[1]), achievementString2[3]) >= int.Parse(achievementString2[2])) {
+						if(GetAmountForCardScoreMetricWithCardType((Achievement.cardScoreMetric)int.Parse(achievementFields[1]), achievementFields[3]) >= int.Parse(achievementFields[2])) {
 							achievementComplete = true;
 						}
 						break;
 					}
 					case Achievement.type.recipeCount: {
-						if(GetTotalRecipeCount() >= int.Parse(achievementString2[2])) {
+						if(GetTotalRecipeCount() >= int.Parse(achievementFields[2])) {
 							achievementComplete = true;
 						}
 						break;
 					}
 					case Achievement.type.recipeCountOfType: {
-						if(GetTotalRecipeCountOfType(achievementString2[3]) >= int.Parse(achievementString2[2])) {
+						if(GetTotalRecipeCountOfType(achievementFields[3]) >= int.Parse(achievementFields[2])) {
 							achievementComplete = true;
 						}
 						break;
 					}
 					case Achievement.type.countOfBonusCollected: {
-						if(GetCountOfBonusCollected() >= int.Parse(achievementString2[2])) {
+						if(GetCountOfBonusCollected() >= int.Parse(achievementFields[2])) {
 							achievementComplete = true;
 						}
 						break;
 					}
 					case Achievement.type.recipeOfTypeWithPoints: {
-						if(GetRecipeOfTypeWithTurnScore(achievementString2[4], achievementString2[3], int.Parse(achievementString2[2]))) {
+						if(GetRecipeOfTypeWithTurnScore(achievementFields[4], achievementFields[3], int.Parse(achievementFields[2]))) {
 							achievementComplete = true;
 						}
 						break;
@@ -660,60 +660,60 @@ public class AchievementManager : MonoBehaviour {
 					List<string> achievementList1 = achievementStrings[0].Split (',').ToList();
 					List<string> achievementList2 = achievementStrings[1].Split (',').ToList();
 					
-					List<List<string>> achievementStringss = new List<List<string>>();
-					achievementStringss.Add(achievementList1);
-					achievementStringss.Add(achievementList2);
+					List<List<string>> achievementFieldLists = new List<List<string>>();
+					achievementFieldLists.Add(achievementList1);
+					achievementFieldLists.Add(achievementList2);
 
-					bool[] achievementsComplete1 = new bool[2];
+					bool[] partsComplete = new bool[2];
 					
 					for(int j=0; j<2; j++) {
-						int achievementType = int.Parse(achievementStringss[j][0]);
+						int achievementType = int.Parse(achievementFieldLists[j][0]);
 						switch(((Achievement.type)achievementType)) {
 						case Achievement.type.totalScore: {
-							if(GetTotalAmountForMetric((Achievement.totalScoreMetric)int.Parse(achievementStringss[j][1])) >= int.Parse(achievementStringss[j][2])) {
-								achievementsComplete1[j] = true;
+							if(GetTotalAmountForMetric((Achievement.totalScoreMetric)int.Parse(achievementFieldLists[j][1])) >= int.Parse(achievementFieldLists[j][2])) {
+								partsComplete[j] = true;
 							}
 							break;
 						}
 						case Achievement.type.cardScore: {
-							if(GetAmountForCardScoreMetric((Achievement.cardScoreMetric)int.Parse(achievementStringss[j][1])) >= int.Parse(achievementStringss[j][2])) {
-								achievementsComplete1[j] = true;
+							if(GetAmountForCardScoreMetric((Achievement.cardScoreMetric)int.Parse(achievementFieldLists[j][1])) >= int.Parse(achievementFieldLists[j][2])) {
+								partsComplete[j] = true;
 							}
 							break;
 						}
 						case Achievement.type.cardScoreOfType: {
-							if(GetAmountForCardScoreMetricWithCardType((Achievement.cardScoreMetric)int.Parse(achievementStringss[j][1]), achievementStringss[j][3]) >= int.Parse(achievementStringss[j][2])) {
-								achievementsComplete1[j] = true;
+							if(GetAmountForCardScoreMetricWithCardType((Achievement.cardScoreMetric)int.Parse(achievementFieldLists[j][1]), achievementFieldLists[j][3]) >= int.Parse(achievementFieldLists[j][2])) {
+								partsComplete[j] = true;
 							}
 							break;
 						}
 						case Achievement.type.recipeCount: {
-							if(GetTotalRecipeCount() >= int.Parse(achievementStringss[j][2])) {
-								achievementsComplete1[j] = true;
+							if(GetTotalRecipeCount() >= int.Parse(achievementFieldLists[j][2])) {
+								partsComplete[j] = true;
 							}
 							break;
 						}
 						case Achievement.type.recipeCountOfType: {
-							if(GetTotalRecipeCountOfType(achievementStringss[j][3]) >= int.Parse(achievementStringss[j][2])) {
-								achievementsComplete1[j] = true;
+							if(GetTotalRecipeCountOfType(achievementFieldLists[j][3]) >= int.Parse(achievementFieldLists[j][2])) {
+								partsComplete[j] = true;
 							}
 							break;
 						}
 						case Achievement.type.countOfBonusCollected: {
-							if(GetCountOfBonusCollected() >= int.Parse(achievementStringss[j][2])) {
-								achievementsComplete1[j] = true;
+							if(GetCountOfBonusCollected() >= int.Parse(achievementFieldLists[j][2])) {
+								partsComplete[j] = true;
 							}
 							break;
 						}
 						case Achievement.type.recipeOfTypeWithPoints: {
-							if(GetRecipeOfTypeWithTurnScore(achievementStringss[j][4], achievementStringss[j][3], int.Parse(achievementStringss[j][2]))) {
-								achievementsComplete1[j] = true;
+							if(GetRecipeOfTypeWithTurnScore(achievementFieldLists[j][4], achievementFieldLists[j][3], int.Parse(achievementFieldLists[j][2]))) {
+								partsComplete[j] = true;
 							}
 							break;
 						}
 						}
 					}
-					if(achievementsComplete1[0] && achievementsComplete1[1]) {
+					if(partsComplete[0] && partsComplete[1]) {
 						if(ObscuredPrefs.GetBool("isUnlocked")) {
 							achievementsComplete.Add(i);
 						}

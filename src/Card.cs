@@ -225,9 +225,9 @@ public class Card : MonoBehaviour {
         }
     }
 
-    public void Create(string cardCardString, int deckIndex)
+    public void Create(string cardString, int deckIndex)
     {
-        this.cardString = cardCardString;
+        this.cardString = cardString;
         string[] mainSplitCardString = this.cardString.Split(new char[]
         {
             '#'
@@ -353,20 +353,20 @@ public class Card : MonoBehaviour {
         }
         else
         {
-            string colorIndex = string.Empty;
+            string colorPrefix = string.Empty;
             switch (this.type)
             {
                 case "circle":
-                    colorIndex = "blue_";
+                    colorPrefix = "blue_";
                     break;
                 case "square":
-                    colorIndex = "green_";
+                    colorPrefix = "green_";
                     break;
                 case "triangle":
-                    colorIndex = "yellow_";
+                    colorPrefix = "yellow_";
                     break;
                 case "x":
-                    colorIndex = "red_";
+                    colorPrefix = "red_";
                     break;
             }
             switch (this.labelType)
@@ -377,27 +377,27 @@ public class Card : MonoBehaviour {
                     switch (this.symbol0)
                     {
                         case "circle":
-                            this.ingredient.SetSprite(colorIndex + "blue");
+                            this.ingredient.SetSprite(colorPrefix + "blue");
                             break;
                         case "square":
-                            this.ingredient.SetSprite(colorIndex + "green");
+                            this.ingredient.SetSprite(colorPrefix + "green");
                             break;
                         case "triangle":
-                            this.ingredient.SetSprite(colorIndex + "yellow");
+                            this.ingredient.SetSprite(colorPrefix + "yellow");
                             break;
                         case "x":
-                            this.ingredient.SetSprite(colorIndex + "red");
+                            this.ingredient.SetSprite(colorPrefix + "red");
                             break;
                         case "skull":
-                            this.ingredient.SetSprite(colorIndex + "black");
+                            this.ingredient.SetSprite(colorPrefix + "black");
                             break;
                     }
                     return;
                 case "both":
-                    this.ingredient.SetSprite(colorIndex + "both");
+                    this.ingredient.SetSprite(colorPrefix + "both");
                     return;
                 case "non":
-                    this.ingredient.SetSprite(colorIndex + "none");
+                    this.ingredient.SetSprite(colorPrefix + "none");
                     break;
             }
         }
@@ -495,20 +495,20 @@ public class Card : MonoBehaviour {
         }
         else
         {
-            string colorIndex = string.Empty;
+            string colorPrefix = string.Empty;
             switch (this.type)
             {
                 case "circle":
-                    colorIndex = "blue_";
+                    colorPrefix = "blue_";
                     break;
                 case "square":
-                    colorIndex = "green_";
+                    colorPrefix = "green_";
                     break;
                 case "triangle":
-                    colorIndex = "yellow_";
+                    colorPrefix = "yellow_";
                     break;
                 case "x":
-                    colorIndex = "red_";
+                    colorPrefix = "red_";
                     break;
             }
             switch (this.labelType)
@@ -519,27 +519,27 @@ public class Card : MonoBehaviour {
                     switch (this.symbol0)
                     {
                         case "circle":
-                            this.ingredient.SetSprite(colorIndex + "blue");
+                            this.ingredient.SetSprite(colorPrefix + "blue");
                             break;
                         case "square":
-                            this.ingredient.SetSprite(colorIndex + "green");
+                            this.ingredient.SetSprite(colorPrefix + "green");
                             break;
                         case "triangle":
-                            this.ingredient.SetSprite(colorIndex + "yellow");
+                            this.ingredient.SetSprite(colorPrefix + "yellow");
                             break;
                         case "x":
-                            this.ingredient.SetSprite(colorIndex + "red");
+                            this.ingredient.SetSprite(colorPrefix + "red");
                             break;
                         case "skull":
-                            this.ingredient.SetSprite(colorIndex + "black");
+                            this.ingredient.SetSprite(colorPrefix + "black");
                             break;
                     }
                     break;
                 case "both":
-                    this.ingredient.SetSprite(colorIndex + "both");
+                    this.ingredient.SetSprite(colorPrefix + "both");
                     break;
                 case "non":
-                    this.ingredient.SetSprite(colorIndex + "none");
+                    this.ingredient.SetSprite(colorPrefix + "none");
                     break;
             }
         }

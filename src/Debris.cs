@@ -7,7 +7,7 @@ using PathologicalGames;
 
 public class Debris : MonoBehaviour
 {
-	private int canBounce;
+	private int bounceCount;
 	public float bounceHeight;
 	public tk2dSprite sprite;
 	public tk2dSprite shadow;
@@ -25,7 +25,7 @@ public class Debris : MonoBehaviour
 		sprite.color = new Color(1, 1, 1, 1);
 		shadow.color = new Color(0, 0, 0, 0);
 		sprite.transform.localRotation = Quaternion.Euler(Vector3.one);
-		canBounce = 0;
+		bounceCount = 0;
 		body.isKinematic = false;		
 		gameObject.transform.localScale = new Vector3(0,0,1);
 		gameObject.transform.localPosition = Vector3.zero;
@@ -98,8 +98,8 @@ public class Debris : MonoBehaviour
 				AudioController.Play("coinBounce");	
 				bounceY /= 2; 
 				bounceX /= 2;	
-				canBounce++;
-				switch(canBounce)
+				bounceCount++;
+				switch(bounceCount)
 				{
 					case 1:
 						sprite.SetSprite("coin1");
@@ -111,7 +111,7 @@ public class Debris : MonoBehaviour
 					break;
 				}
 
-				if(canBounce >= maxBounce)
+				if(bounceCount >= maxBounce)
 				{
 					shadow.transform.localPosition = new Vector3(0,-10,0);
 					body.isKinematic = true;

@@ -76,13 +76,13 @@ public class DeckCreator : MonoBehaviour {
 
 
 		for (int i = 0; i < cardTypes.Count; i++) {
-			List<string> tempCardTypes = new List<string>(cardLabels);
+			List<string> tempCardLabels = new List<string>(cardLabels);
 
 			List<string> tempCardLabelTypes = new List<string>(cardLabelTypes);
 
 			List<string> tempCardValues = new List<string>(cardValues);
 
-			tempCardTypes = ShuffleList(tempCardTypes);
+			tempCardLabels = ShuffleList(tempCardLabels);
 
 			tempCardLabelTypes = ShuffleList(tempCardLabelTypes);
 
@@ -93,15 +93,15 @@ public class DeckCreator : MonoBehaviour {
 				cardString += cardTypes[i];
 				cardString += "/" + tempCardValues[0] + "#";
 				tempCardValues.RemoveAt(0);
-				cardString += tempCardTypes[0] + "/";
-				var checkOtherString = tempCardTypes[0];
-				tempCardTypes.RemoveAt(0);
-				if (checkOtherString == "both") {
+				cardString += tempCardLabels[0] + "/";
+				var cardLabel = tempCardLabels[0];
+				tempCardLabels.RemoveAt(0);
+				if (cardLabel == "both") {
 					cardString += tempCardLabelTypes[0] + "/";
 					tempCardLabelTypes.RemoveAt(0);
 					cardString += tempCardLabelTypes[0];
 					tempCardLabelTypes.RemoveAt(0);
-				} else if (checkOtherString == "non") {
+				} else if (cardLabel == "non") {
 					cardString += "empty/empty";
 				}else {
 					cardString += tempCardLabelTypes[0] + "/empty";

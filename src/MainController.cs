@@ -148,12 +148,12 @@ public class MainController : MonoBehaviour
         // on a stored value it cannot parse.
         if (!String.IsNullOrEmpty(ObscuredPrefs.GetString("fixedDailyGameTime")))
 	    {
-            DateTime oDate = Convert.ToDateTime(ObscuredPrefs.GetString("fixedDailyGameTime"));
+            DateTime dailyGameDate = Convert.ToDateTime(ObscuredPrefs.GetString("fixedDailyGameTime"));
             // UTC is converted to local time and only .Date is compared, so any stored time on
             // today's local calendar day matches.
             DateTime now = DateTime.UtcNow.ToLocalTime();
 
-            if (oDate.Date == now.Date)
+            if (dailyGameDate.Date == now.Date)
             {
                 this.btnDailyText.SetText(LanguageManager.GetText("button.daily.highscores"));
             }
@@ -301,10 +301,10 @@ public class MainController : MonoBehaviour
     private void Settings()
     {
         UIUtility.ToggleButtons(false);
-        SettingsMenuController component = Instantiate(settingsMenuPrefab).GetComponent<SettingsMenuController>();
-        component.transform.parent = startAnchor;
-        component.transform.localPosition = new Vector3(0f, 2000f, 0f);
-        component.Display();
+        SettingsMenuController settingsMenu = Instantiate(settingsMenuPrefab).GetComponent<SettingsMenuController>();
+        settingsMenu.transform.parent = startAnchor;
+        settingsMenu.transform.localPosition = new Vector3(0f, 2000f, 0f);
+        settingsMenu.Display();
     }
 
     /// <summary>

@@ -16,7 +16,7 @@ public class ParticleWaitTest : MonoBehaviour {
 	IEnumerator Start() {
 		var particlesPool = PoolManager.Pools[particlesPoolName];
 		var prefab = particleSystemPrefab;
-		var prefabXform = particleSystemPrefab.transform.position;
+		var prefabPos = particleSystemPrefab.transform.position;
 		var prefabRot = particleSystemPrefab.transform.rotation;
 		
 		// Each cycle waits spawnInterval (default 0.25 s) and spawns an emitter, then polls every
@@ -28,16 +28,16 @@ public class ParticleWaitTest : MonoBehaviour {
 			// emitter wil be despawned automatically when it is ready, 
 			// so we don't need to call Despawn()
 			ParticleSystem emitter = 
-					particlesPool.Spawn(prefab, prefabXform, prefabRot);
+					particlesPool.Spawn(prefab, prefabPos, prefabRot);
 			while(emitter.IsAlive(true)) yield return new WaitForSeconds(3f);
 			
 			// This one won't despawn, so we need to do it manually
-			var inst = particlesPool.Spawn(prefab, prefabXform, prefabRot);
+			var inst = particlesPool.Spawn(prefab, prefabPos, prefabRot);
 			particlesPool.Despawn(inst.transform, 2f);
 			
 			// This will try to spawn more but hit the instance limit and be held
 			yield return new WaitForSeconds(2f);
-			particlesPool.Spawn(prefab, prefabXform, prefabRot);
+			particlesPool.Spawn(prefab, prefabPos, prefabRot);
 		}		
 	}
 }

@@ -56,7 +56,7 @@ public class PauseMenuController : MonoBehaviour
 		boxes = new tk2dSprite[3] { achievement0Box, achievement1Box, achievement2Box };
 
 		Color32 green = new Color32(132, 249, 218, 255);
-		Color32 grey = new Color32(255, 255, 255, 255);
+		Color32 white = new Color32(255, 255, 255, 255);
 
 		if (msg == "error")
 		{
@@ -85,7 +85,7 @@ public class PauseMenuController : MonoBehaviour
 				}
 				else
 				{
-					boxes[i].color = grey;
+					boxes[i].color = white;
 				}
 			}
 		}

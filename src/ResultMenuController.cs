@@ -42,7 +42,7 @@ public class ResultMenuController : MonoBehaviour
     Highscores highscores;
 
     //highscore encrypt
-    const string sKy = "YOUR_32_CHAR_ENCRYPTION_KEY_HERE";
+    const string sKey = "YOUR_32_CHAR_ENCRYPTION_KEY_HERE";
     const string sIV = "YOUR_32_CHAR_IV_PLACEHOLDER_HERE";
 
 
@@ -310,7 +310,7 @@ public class ResultMenuController : MonoBehaviour
             string infoString = ObscuredPrefs.GetString("ID") + "," + score + "," + potionScore + "," + combinedScore + "," + ObscuredPrefs.GetString("username") + ","
                               + fixedDailyTime.Year + "-" + fixedDailyTime.Month + "-" + fixedDailyTime.Day + "," + potionIconData;
 
-            string url = "http://www.game-studio.example/alchemist/uploadDailyScore.php?info=" + WWW.EscapeURL(EncryptRJ256(sKy, sIV, infoString));
+            string url = "http://www.game-studio.example/alchemist/uploadDailyScore.php?info=" + WWW.EscapeURL(EncryptRJ256(sKey, sIV, infoString));
 
             WWW www = new WWW(url);
 
@@ -567,8 +567,8 @@ public class ResultMenuController : MonoBehaviour
 
             if (string.IsNullOrEmpty(www.error))
             {
-                int width = www.texture.height;
-                int height = www.texture.width;
+                int width = www.texture.width;
+                int height = www.texture.height;
 
                 if (width == 8 && height == 8)
                 {

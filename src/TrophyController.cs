@@ -62,12 +62,12 @@ public class TrophyController : MonoBehaviour
         else
         {
            
-            WWW GoogleUrl = new WWW("http://www.google.com");
-            yield return GoogleUrl;
+            WWW www = new WWW("http://www.google.com");
+            yield return www;
            
             try
             {
-                if (string.IsNullOrEmpty(GoogleUrl.error))
+                if (string.IsNullOrEmpty(www.error))
                 {
                     IsInternetConnectivity = true;
                 }

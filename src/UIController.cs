@@ -80,11 +80,11 @@ public class UIController : MonoBehaviour
 	{
 		if(GameController.Instance.canPause)
 		{
-			PauseMenuController obj = PoolManager.Pools["Pool"].Spawn("PauseMenu").GetComponent<PauseMenuController>();				
-			obj.transform.parent = GameController.Instance.scalerAnchor;
-			obj.transform.localPosition = new Vector3(0,3000,0);
-			obj.name = "PauseMenu";
-			obj.Display();
+			PauseMenuController pauseMenu = PoolManager.Pools["Pool"].Spawn("PauseMenu").GetComponent<PauseMenuController>();				
+			pauseMenu.transform.parent = GameController.Instance.scalerAnchor;
+			pauseMenu.transform.localPosition = new Vector3(0,3000,0);
+			pauseMenu.name = "PauseMenu";
+			pauseMenu.Display();
 		}		
 	}	
 
@@ -137,8 +137,8 @@ public class UIController : MonoBehaviour
 		
 		List<int> skulls = new List<int>();
 		
-		Color32 green = new Color32(36,2,9,255);
-		Color32 red = new Color32(178,62,87,255);
+		Color32 skullInDeckColor = new Color32(36,2,9,255);
+		Color32 skullGoneColor = new Color32(178,62,87,255);
 
 		for(int i = 0; i < 4; i++)
 		{
@@ -167,22 +167,22 @@ public class UIController : MonoBehaviour
 			for(int j = 0; j < skulls.Count; j++)
 			{				
 				if(skulls[j] == 1)
-					sprites[i][j].color = green;
+					sprites[i][j].color = skullInDeckColor;
 				else
-					sprites[i][j].color = red;
+					sprites[i][j].color = skullGoneColor;
 			}
 		}
 	}
 	public void UpdateScoreDisplay()
 	{
-		Color32 color = new Color32(0,0,0,255);
+		Color32 black = new Color32(0,0,0,255);
 		
 		turnScoreText.text = GC.turnScore.ToString();
 		turnScoreText.Commit();
 
 		if(GC.turnScore <= 0)
 		{
-			turnScoreText.color = color;
+			turnScoreText.color = black;
 
 			if(turnScoreUI.CurrentSprite.name != "scoreUi0")
 				StartCoroutine(CoShakeScoreUI());
@@ -190,7 +190,7 @@ public class UIController : MonoBehaviour
 		}
 		else
 		{
-			turnScoreText.color = color;
+			turnScoreText.color = black;
 
 			if(GC.turnScore <= 1)			
 			{
