@@ -596,11 +596,11 @@ public class ResultMenuController : MonoBehaviour
         }
     }
 
-    private void OnShareIntentCallback(bool isSuccsess, string msg)
+    private void OnShareIntentCallback(bool isSuccess, string msg)
     {
         AndroidSocialGate.OnShareIntentCallback -= OnShareIntentCallback;
 
-        print("susscess: " + isSuccsess + " message: " + msg);
+        print("susscess: " + isSuccess + " message: " + msg);
     }
 
     #endregion
